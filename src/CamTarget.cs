@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CamTarget : MonoBehaviour
+{
+   
+    void OnTriggerEnter (Collider theCollider)
+    {
+        if (theCollider.tag == "Player")
+        {
+            if (!theCollider.name.Contains("playerID" + PhotonNetwork.player.ID))
+            {
+                GameManager.instance.setCameraDieTarget(theCollider.transform);
+            }
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class MapArea : MonoBehaviour
+{ 
+    public string Name;
+
+    public Text UIText;
+    public Image Underline;
+    float entryTime;
+    float lastShowLocationTime;
+
+    void Start()
+	{
+	}
+
+    IEnumerator Startup()
+    {
+        if (PlayerManager.instance.player == null)
+        {
+            // If we are repacatetley not getting a local player somewhere in this script,
+            // we will need to adjust this time to run after the player is spawned.
+            yield return new WaitForSeconds(2f);
+        }
+
+        Ray r = new Ray(PlayerManager.instance.player.transform.position,
+            (transform.position - PlayerManager.instance.player.transform.position).normalized);
+        float dist = (transform.position - PlayerManager.instance.player.transform.position).magnitude;
+
+        int mask = LayerMask.GetMask("Map Zones"); // ONLY TESTS AGAINST MAP AREA COLLIDERS
+
+        if (!Physics.Raycast(r, dist, mask))
+        {
+            UIText.color = new Color(UIText.color.r, UIText.color.g, UIText.color.b, 1f);
+            Underline.color = UIText.color;
+            UIText.text = Name;
+
+            // Set the minimap text if this is first start up
+            Minimap.Instance.locationText.text = Name;
+
+            StartCoroutine("FadeOutText");
+        }
+    }
+
+    void OnDestroy()
+    {
+        StopAllCoroutines();
+    }
+
+    bool isMe(GameObject obj)
+    {
+        return obj.GetComponent<PhotonView>() != null && obj.GetComponent<PhotonView>().isMine && obj.tag == "Player";
+    }
+
+    private void OnTriggerEnter(Collider t)
+    {
+        if (isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform)
+        {
+            if (Time.time - lastShowLocationTime > 5f)
+            {
+                UIText.color = new Color(UIText.color.r, UIText.color.g, UIText.color.b, 1f);
+                Underline.color = UIText.color;
+                UIText.text = Name;
+
+                if (Minimap.Instance != null)
+                {
+                    Minimap.Instance.locationText.text = Name;
+                }
+    
+                StartCoroutine("FadeOutText");
+                entryTime = Time.time;
+
+                DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordEvent(new DeltaDNA.GameEvent("mapAreaEnter")
+                    .AddParam("areaName", Name));
+            }
+        }
+    }
+
+    private void OnTriggerExit(Collider t)
+    {
+        if (isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform)
+        {
+            // Get rid of text on trigger exit
+            if (Minimap.Instance != null)
+            {
+                Minimap.Instance.locationText.text = string.Empty;
+                Minimap.Instance.locationText.text = string.Empty;
+            }
+
+            DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordEvent(new DeltaDNA.GameEvent("mapAreaLeave")
+                .AddParam("areaName", Name)
+                .AddParam("duration", (Time.time - entryTime)));
+        }
+    }
+
+    IEnumerator FadeOutText()
+    {
+        UIText.gameObject.SetActive(true);
+        Underline.gameObject.SetActive(true);
+        lastShowLocationTime = Time.time;
+        yield return new WaitForSeconds(2f);
+        while (UIText.color.a > 0.0f)
+        {
+            UIText.color = new Color(UIText.color.r, UIText.color.g, UIText.color.b, UIText.color.a - (Time.deltaTime));
+            Underline.color = UIText.color;
+            yield return new WaitForEndOfFrame();
+        }
+        UIText.gameObject.SetActive(false);
+        Underline.gameObject.SetActive(false);
+    }
+
+}
