@@ -415,7 +415,7 @@ public class InvManager : Photon.MonoBehaviour
         }
     }
 
-    public void addBackPackItem(string itemName, GameObject invGO)
+    public void addBackPackItem(string itemName, GameObject invGO = null)
     {
         string itemType = getType(itemName);
         string itemGroup = getGroup(itemName);

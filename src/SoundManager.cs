@@ -135,7 +135,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	// Play Sound Directional
-	public void playSound(string soundname, Vector3 pos, float newpitch, float newvolume, bool loop, Transform theParent)
+	public void playSound(string soundname, Vector3 pos, float newpitch, float newvolume = 1f, bool loop = false, Transform theParent = null)
 	{
 		GameObject gameObject = null;
 

@@ -519,11 +519,11 @@ public class Zombie : MonoBehaviour
         {
             if(Type == ZombieType.Infected)
             {
-                ControlleScript.instance.ppzcoins++;
+                aa.instance.ppzcoins++;
             }
             else
             {
-                ControlleScript.instance.ppzcoins += 2;
+                aa.instance.ppzcoins += 2;
             }
         }
     }

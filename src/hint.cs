@@ -34,7 +34,7 @@ public class hint : MonoBehaviour {
 		}
 		if(photonVars.instance.gameMode=="MultiPlayer"){
 			hint+="----MP INFO----"+"\n";
-			hint+="ppname = "+photonVars.instance.attr_nickname+"\n";
+			hint+="ppname = "+aa.instance.ppplayerName+"\n";
 			hint+="GameVersion = "+photonVars.instance.gameVersion+"\n";
 			hint+="isMasterClient= "+PhotonNetwork.isMasterClient+"\n";
 		}

@@ -619,6 +619,7 @@ public class menu : Photon.MonoBehaviour {
 	private void showFinalAd(){
 		Input.ResetInputAxes();
 			StopAllCoroutines();
+		AdMediator.showInterstitialExit(gameObject, "menuExit");
 	}
 
 	// PHOTON stuff

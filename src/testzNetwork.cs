@@ -110,7 +110,7 @@ public class testzNetwork : Photon.MonoBehaviour {
 		case "normal":
 			moveObjectNormal();
 
-			if(TSP.instance.gameMode=="MultiPlayer"){
+			if(photonVars.instance.gameMode=="MultiPlayer"){
 				if( PhotonNetwork.isMasterClient ) {
 					// Non-master clients never send here; they only receive rpc_syncState.
 					if(  Time.time > sendingTimeCount  ||  forceFirstSync    ) {

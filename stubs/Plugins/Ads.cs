@@ -27,4 +27,5 @@ public static class AdMediator
 {
     public static void showInterstitial() => Engine.SendToAll("OnAdComplete_gamemanager");
     public static void showInterstitialExit() => Engine.SendToAll("OnAdComplete_gamemanagerExit");
+    public static void showInterstitialExit(GameObject caller, string callback) => caller.SendMessage("OnAdComplete_" + callback);
 }
