@@ -1,6 +1,9 @@
-// Test support: every test starts from a fresh engine world (the stand-in is one process-wide world).
+// Test support: every test starts from a fresh engine world (the stand-in is one process-wide world), with its own
+// PlayerPrefs file; Boot() loads the menu as the example does, Do() types a command into it, Log holds the game's log.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,14 +11,32 @@ using Xunit;
 
 public abstract class World : IDisposable
 {
+    protected readonly List<string> Log = new List<string>();
+
     protected World()
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "tests-prefs-" + Guid.NewGuid() + ".json"));
+        Environment.SetEnvironmentVariable("WEB_HOST", null);
         Engine.Reset();
+        Application.logMessageReceived += Keep;
     }
+
+    void Keep(string message, string trace, LogType type) => Log.Add(type == LogType.Log ? message : type + ": " + message);
+
+    /// <summary>The example's start: its scenes registered and the menu loaded.</summary>
+    protected static void Boot()
+    {
+        Scenes.Register();
+        Engine.LoadScene("testmenu");
+        Engine.Step();
+    }
+
+    /// <summary>One typed command, as the example reads it; returns what it printed.</summary>
+    protected static List<string> Do(string command) => Program.Command(command).ToList();
 
     public virtual void Dispose()
     {
+        Application.logMessageReceived -= Keep;
         File.Delete(PlayerPrefs.FilePath);
         Engine.Reset();
     }
