@@ -14,6 +14,7 @@ public static class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Register();
+        Scenes.Servers();
         Engine.LoadScene("testmenu");
         Engine.Step();
         string line;
@@ -46,7 +47,8 @@ public static class Program
                 UIInput.Press(target, Arg(2) != "up");
                 break;
             case "type":
-                UIInput.Type(target, Arg(2));
+                if (target.GetComponent<Slider>() is Slider slider) slider.value = Number(2);
+                else UIInput.Type(target, Arg(2));
                 break;
             case "tap":
                 Tap(target);
@@ -70,10 +72,16 @@ public static class Program
         return new string[0];
     }
 
-    /// <summary>The first active object with that name, or that path ("a/b").</summary>
-    public static GameObject Find(string name) =>
-        GameObject.Find(name) ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
+    /// <summary>The first active object with that name, or that path ("a/b"); "NAME#N" the N-th of them, as `look` lists them.</summary>
+    public static GameObject Find(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n))
+            return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+                .Where(g => g.name == name.Substring(0, hash)).ElementAtOrDefault(n - 1);
+        return GameObject.Find(name) ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
             .Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+    }
 
     /// <summary>A tap on a world object: mouse (or touch, on a phone) at its screen point for a frame, and its pointer click.</summary>
     static void Tap(GameObject target)
