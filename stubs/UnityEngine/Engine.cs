@@ -128,9 +128,11 @@ namespace UnityEngine
                 {
                     fixedAccumulator -= Time.fixedDeltaTime;
                     Time.fixedTime += Time.fixedDeltaTime;
+                    Time.inFixedStep = true;
                     foreach (var c in ActiveComponents()) { if (c is MonoBehaviour mb) { if (mb.enabledFlag && mb.started) Call(mb, "FixedUpdate"); } else if (Enabled(c)) Guard(c.EngineFixedUpdate); }
                     FixedSystems?.Invoke();
                     ResumeCoroutines(typeof(WaitForFixedUpdate));
+                    Time.inFixedStep = false;
                 }
                 FrameSystems?.Invoke();
                 RunStarts();
@@ -146,6 +148,7 @@ namespace UnityEngine
             }
             finally
             {
+                Time.inFixedStep = false;
                 Input.EndFrame();
                 inFrame = false;
             }
