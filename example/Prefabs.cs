@@ -1,9 +1,111 @@
 // The Resources prefabs (Resources.Load by the path the code names) and the game data they carry.
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
     static void RegisterPrefabs()
     {
+        // ---- the player (G1): PhotonNetwork.Instantiate("Player") ----
+        Resources.Register("Player", Engine.BuildPrefab("Player", BuildPlayerPrefab));
+
+        // ---- inventory items (G1, G5, G6): "Prefabs Inventory/<group>", one per group of GameData's ItemTable ----
+        foreach (var item in ItemTable)
+            Resources.Register("Prefabs Inventory/" + item.group, Engine.BuildPrefab(item.group, root => BuildItemPrefab(root, item)));
     }
+
+    #region Player prefab (G1): the body, its clothes, hands, cameras' focus and the network parts
+    // The pivot is the body's centre: the controller spans 1 below and above it, so it stands 1 above the ground.
+    static void BuildPlayerPrefab(GameObject root)
+    {
+        root.layer = LayerMask.NameToLayer("player");
+        root.tag = "Player";
+        var cc = root.AddComponent<CharacterController>();
+        cc.height = 2f;
+        cc.radius = 0.4f;
+        var body = root.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.useGravity = false;
+        root.AddComponent<CapsuleCollider>();
+        root.AddComponent<PhotonView>();
+        root.AddComponent<AudioListener>();
+        root.AddComponent<PhotonVoiceRecorder>();
+        root.AddComponent<PhotonVoiceSpeaker>();
+
+        // the model: the Animation the legacy clips play on, the spine, the hands and one mesh per wearable group
+        var model = Make<Animation>("model", root.transform);
+        var spine = Make("spine", model.transform);
+        spine.transform.localPosition = new Vector3(0, 0.4f, 0);
+        Make<MeshRenderer>("BodyHead", spine.transform).transform.localPosition = new Vector3(0, 0.5f, 0);
+        var weapon = Make("weapon", spine.transform);
+        weapon.transform.localPosition = new Vector3(0.3f, 0, 0.3f);
+        var hands = new[] { "leftHandTrigger", "rightHandTrigger" }.Select(name =>
+        {
+            var hand = Make<SphereCollider>(name, spine.transform, "handtriggers");
+            hand.isTrigger = true;
+            hand.radius = 0.15f;
+            hand.transform.localPosition = new Vector3(name.StartsWith("left") ? -0.3f : 0.3f, 0, 0.35f);
+            hand.gameObject.AddComponent<punchTrigger>();
+            return hand.gameObject;
+        }).ToArray();
+        foreach (var group in ItemTable.Select(i => i.group).Where(IsWearable).Append("turd"))
+            Make<MeshRenderer>(group, model.transform);
+
+        var focus = Make("CamFocus", root.transform);
+        focus.transform.localPosition = new Vector3(0, 0.8f, 0);
+        var remote = Make<CapsuleCollider>("remoteCollider", root.transform);
+        Make<BoxCollider>("playerCarCollider", root.transform).isTrigger = true;
+        Make<MeshRenderer>("talkingIcon", root.transform).gameObject.AddComponent<HighlightRecorder>();
+        Make<MeshRenderer>("speakingIcon", root.transform).gameObject.AddComponent<HighlightSpeaker>();
+
+        var anims = root.AddComponent<PlayerAnimations>();
+        anims.playerModel = model.transform;
+        anims.topSpineBone = spine.transform;
+        anims.punchLeftAnimation = AnimClip("punchLeft", 0.6f);
+        anims.punchRightAnimation = AnimClip("punchRight", 0.6f);
+        anims.hitAnimation = AnimClip("hit", 0.8f);
+        anims.recoilAnimation = AnimClip("recoil", 0.3f);
+
+        var move = root.AddComponent<LocalPlayerMove>();
+        move.jumpSpeed = 12f;   // against moveplayer's gravity of about 50 a second: a jump of about 1.4 up, half a second
+        move.campivot = focus;
+        move.spineRotateBone = spine;
+        move.leftHandTrigger = hands[0];
+        move.rightHandTrigger = hands[1];
+
+        var net = root.AddComponent<NetworkPlayerMove>();
+        net.remoteCollider = remote.gameObject;
+        net.weaponBone = weapon;
+        root.AddComponent<playerCollisions>();
+        root.AddComponent<playerBounds>();
+    }
+
+    static bool IsWearable(string group) => new[] { "head-", "face-", "tops-", "legs-", "feet-" }.Any(group.StartsWith);
+
+    static AnimationClip AnimClip(string name, float length) => new AnimationClip { name = name, length = length };
+    #endregion
+
+    #region Inventory item prefab (G1, G5, G6): a small body on layer "inventory" with its ItemProps
+    static void BuildItemPrefab(GameObject root, (string group, float armour, float damage, int health, float food, float energy) item)
+    {
+        root.layer = LayerMask.NameToLayer("inventory");
+        root.AddComponent<Rigidbody>();
+        root.AddComponent<BoxCollider>().size = new Vector3(0.25f, 0.25f, 0.25f);   // under stepOffset: the player steps over it
+        root.AddComponent<MeshRenderer>();
+        var props = root.AddComponent<ItemProps>();
+        props.icon = new Sprite { name = item.group };
+        props.armourProvided = item.armour;
+        props.damageDone = item.damage;
+        props.healthIncrease = item.health;
+        props.foodIncrease = item.food;
+        props.energyIncrease = item.energy;
+        props.Useable = true;
+        props.Droppable = !DefaultClothes.Contains(item.group);
+        if (item.group.StartsWith("hand-gun"))
+        {
+            props.firepoint = Make("firepoint", root.transform);
+            props.firepoint.transform.localPosition = new Vector3(0, 0.05f, 0.6f);
+        }
+    }
+    #endregion
 }

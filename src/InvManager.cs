@@ -92,7 +92,7 @@ public class InvManager : Photon.MonoBehaviour
         inventoryPrefabs = Resources.LoadAll<GameObject>("Prefabs Inventory");
 
         var itemUIList = new List<Image>();
-        mainBackpack.transform.GetComponentsInChildren(itemUIList);
+        mainBackpack.transform.GetComponentsInChildren(true, itemUIList);
 
         for (int x = itemUIList.Count - 1; x >= 0; x--)
         {
@@ -105,7 +105,7 @@ public class InvManager : Photon.MonoBehaviour
         bpacks[0] = itemUIList.ToArray();
         itemUIList.Clear();
 
-        secondBackpack.transform.GetComponentsInChildren(itemUIList);
+        secondBackpack.transform.GetComponentsInChildren(true, itemUIList);
         for (int x = itemUIList.Count - 1; x >= 0; x--)
         {
             if (itemUIList[x].name != "Item")
@@ -117,7 +117,7 @@ public class InvManager : Photon.MonoBehaviour
         bpacks[1] = itemUIList.ToArray();
         itemUIList.Clear();
 
-        thirdBackpack.transform.GetComponentsInChildren(itemUIList);
+        thirdBackpack.transform.GetComponentsInChildren(true, itemUIList);
         for (int x = itemUIList.Count - 1; x >= 0; x--)
         {
             if (itemUIList[x].name != "Item")

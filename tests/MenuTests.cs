@@ -107,7 +107,7 @@ public class MenuTests : World
         Do("wait 0.05");
         Assert.Equal("main", Engine.CurrentScene);
         Assert.StartsWith("Hint: ", hint.text);
-        Assert.False(PhotonNetwork.connected);
+        Assert.True(PhotonNetwork.offlineMode);   // off the server: the level plays in the offline room
         Assert.Equal(("SinglePlayer", "solo", "Solo Explore"), (photonVars.instance.gameMode, photonVars.instance.photonIntent, photonVars.instance.photonRoomName));
         Assert.Equal("Solo Explore", Singleton<pubs>.Instance.lastRoomName);
         Assert.Equal(1, Singleton<pubs>.Instance.sessions);

@@ -230,7 +230,7 @@ namespace UnityEngine
             mode == ForceMode.Force ? f * (Time.fixedDeltaTime / mass) : mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime
             : mode == ForceMode.Impulse ? f / mass : f;
 
-        internal void Simulate(float dt, List<Collider> live)
+        internal void Simulate(float dt, List<Physics.Shape> shapes)
         {
             if (isKinematic) { pendingVelocity = pendingAngular = Vector3.zero; return; }
             velocity += pendingVelocity; angularVelocity += pendingAngular;
@@ -242,13 +242,14 @@ namespace UnityEngine
             if (angularVelocity.sqrMagnitude > 1e-12f)
                 transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity.normalized) * transform.rotation;
 
-            var own = live.Where(c => !(c is CharacterController) && c.attachedRigidbody == this && Physics.Solid(c, this)).ToList();
-            foreach (var other in live)
+            var own = shapes.Where(c => ReferenceEquals(c.body, this) && !(c.collider is CharacterController) && Physics.Solid(c.collider, this)).ToList();
+            Physics.Shape.Update(own);
+            foreach (var other in shapes)
             {
-                if (own.Contains(other) || other.attachedRigidbody == this || !Physics.Solid(other, other.attachedRigidbody)) continue;
+                if (ReferenceEquals(other.body, this) || !other.solid) continue;
                 foreach (var mine in own)
                 {
-                    Bounds a = mine.WorldBounds(), b = other.WorldBounds();
+                    Bounds a = mine.box, b = other.box;
                     if (!a.Intersects(b)) continue;
                     // shortest way out
                     float best = float.MaxValue; int axis = 0; float sign = 1;
@@ -260,10 +261,12 @@ namespace UnityEngine
                     }
                     var push = Vector3.zero; push[axis] = best * sign;
                     transform.position += push;
+                    Physics.Shape.Update(own);
                     var v = velocity;
                     if (v[axis] * sign < 0) { v[axis] = 0; velocity = v; }
                 }
             }
+            Physics.Shape.Update(shapes.Where(c => ReferenceEquals(c.body, this)));
         }
     }
 
@@ -320,6 +323,18 @@ namespace UnityEngine
                     if (c is Collider col && !col.destroyed && col.enabled) list.Add(col);
             }
             return list;
+        }
+
+        /// <summary>A live collider in a fixed step: its body, solidity and bounds, worked out once and kept up to date as
+        /// bodies move (so a step costs one bounds computation per collider and move).</summary>
+        internal class Shape
+        {
+            public readonly Collider collider;
+            public readonly Rigidbody body;
+            public readonly bool solid;
+            public Bounds box;
+            public Shape(Collider c) { collider = c; body = c.attachedRigidbody; solid = Solid(c, body); box = c.WorldBounds(); }
+            public static void Update(IEnumerable<Shape> moved) { foreach (var s in moved) s.box = s.collider.WorldBounds(); }
         }
 
         /// <summary>A collider that blocks and touches: not a trigger, its body (if any) detecting collisions.</summary>
@@ -388,10 +403,11 @@ namespace UnityEngine
         static void FixedStep()
         {
             var live = Live();
+            var shapes = live.Select(c => new Shape(c)).ToList();
             foreach (var go in Engine.LiveObjects())
                 if (go.activeInHierarchy)
                     foreach (var rb in go.components.OfType<Rigidbody>().ToList())
-                        if (!rb.destroyed) rb.Simulate(Time.fixedDeltaTime, live);
+                        if (!rb.destroyed) rb.Simulate(Time.fixedDeltaTime, shapes);
 
             var entries = live.Select(c => (c, box: c.WorldBounds(), body: c.attachedRigidbody)).OrderBy(e => e.box.min.x).ToList();
             var now = new Dictionary<(int, int, bool), Contact>();

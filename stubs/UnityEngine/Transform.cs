@@ -15,7 +15,7 @@ namespace UnityEngine
         Vector3 localScl = Vector3.one;
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
+        public Quaternion localRotation { get => localRot; set => localRot = Unit(value); }
         public Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
@@ -27,7 +27,13 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentT == null ? localRot : parentT.rotation * localRot;
-            set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+            set => localRot = Unit(parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value);
+        }
+        // Rotations are kept unit length, as Unity keeps them: one set off length (only its y written) is normalized.
+        static Quaternion Unit(Quaternion q)
+        {
+            float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
