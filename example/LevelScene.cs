@@ -35,8 +35,22 @@ public static partial class Scenes
         BuildLevelInventory();
         BuildLevelWorld();
         BuildLevelCameras();
+        BuildLevelShop();
+        BuildLevelCrafting();
+        BuildLevelCreatures();
+        BuildLevelCars();
+        BuildLevelChat();
+        BuildLevelAreas();
         BuildLevelGameManager();
     }
+
+    // The parts each job adds, each in its own file (Shop.cs, Crafting.cs, Creatures.cs, Cars.cs, Chat.cs, Areas.cs).
+    static partial void BuildLevelShop();
+    static partial void BuildLevelCrafting();
+    static partial void BuildLevelCreatures();
+    static partial void BuildLevelCars();
+    static partial void BuildLevelChat();
+    static partial void BuildLevelAreas();
 
     #region UI and its menus (G1 HUD, G6 inventory, G19 pause; G14 crafting adds its menu here)
     static void BuildLevelUI()

@@ -12,7 +12,17 @@ public static partial class Scenes
         // ---- inventory items (G1, G5, G6): "Prefabs Inventory/<group>", one per group of GameData's ItemTable ----
         foreach (var item in ItemTable)
             Resources.Register("Prefabs Inventory/" + item.group, Engine.BuildPrefab(item.group, root => BuildItemPrefab(root, item)));
+        RegisterCraftingPrefabs();
+        RegisterCreaturePrefabs();
+        RegisterCarPrefabs();
+        RegisterChatPrefabs();
     }
+
+    // The prefabs each job adds, in its own file (Crafting.cs, Creatures.cs, Cars.cs, Chat.cs).
+    static partial void RegisterCraftingPrefabs();
+    static partial void RegisterCreaturePrefabs();
+    static partial void RegisterCarPrefabs();
+    static partial void RegisterChatPrefabs();
 
     #region Player prefab (G1): the body, its clothes, hands, cameras' focus and the network parts
     // The pivot is the body's centre: the controller spans 1 below and above it, so it stands 1 above the ground.
