@@ -41,6 +41,7 @@ public static partial class Scenes
         BuildLevelCars();
         BuildLevelChat();
         BuildLevelAreas();
+        BuildLevelCombat();
         BuildLevelGameManager();
     }
 
@@ -51,6 +52,8 @@ public static partial class Scenes
     static partial void BuildLevelCars();
     static partial void BuildLevelChat();
     static partial void BuildLevelAreas();
+    static partial void BuildLevelCombat();   // Combat.cs: G7-G10 punch, melee, guns, damage and death
+    static partial void WireLevelChat(GameManager gm);   // the chat and talk panels' buttons that call GameManager
 
     #region UI and its menus (G1 HUD, G6 inventory, G19 pause; G14 crafting adds its menu here)
     static void BuildLevelUI()
@@ -372,6 +375,7 @@ public static partial class Scenes
         Button("BtnMainMenu", p, gm, "OnButtonMainMenuClick");
         Button("BtnExit", p, gm, "OnButtonExitClick");
         Button("closeInventoryBtn", Level.inventory.transform, gm, "OnButtonCloseClick");
+        WireLevelChat(gm);
     }
     #endregion
 }

@@ -67,6 +67,8 @@ public static partial class Scenes
         Make<BoxCollider>("playerCarCollider", root.transform).isTrigger = true;
         Make<MeshRenderer>("talkingIcon", root.transform).gameObject.AddComponent<HighlightRecorder>();
         Make<MeshRenderer>("speakingIcon", root.transform).gameObject.AddComponent<HighlightSpeaker>();
+        var mapIcon = Make<UnityEngine.UI.Image>("MinimapIcon", root.transform);   // G17: white for oneself, else grey, green for a friend
+        mapIcon.gameObject.AddComponent<MinimapIconPlayer>().parentPlayer = root;
 
         var anims = root.AddComponent<PlayerAnimations>();
         anims.playerModel = model.transform;
@@ -111,6 +113,7 @@ public static partial class Scenes
         props.energyIncrease = item.energy;
         props.Useable = true;
         props.Droppable = !DefaultClothes.Contains(item.group);
+        if (item.group.StartsWith("hand-") && !item.group.StartsWith("hand-gun")) root.AddComponent<meleeTrigger>();   // G8: a melee tool hits with its trigger
         if (item.group.StartsWith("hand-gun"))
         {
             props.firepoint = Make("firepoint", root.transform);

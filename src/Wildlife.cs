@@ -125,7 +125,7 @@ public class Wildlife : MonoBehaviour {
 		yield return new WaitForSeconds(5.0f);
 
 		float decayStart = Time.time;
-		float last = 0;
+		float last = decayStart;
 		float delta = 0;
 		if (PhotonNetwork.isMasterClient) {
 			if (Type == AnimalType.Rabbit) {

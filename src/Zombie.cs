@@ -514,8 +514,8 @@ public class Zombie : MonoBehaviour
             return;
         }
 
-        PView.RPC("TakeHit", PhotonTargets.All, damageDone, attackerId, hitPoint);
-        if ((currentHealth - damageDone) < 0)
+        PView.RPC("TakeHit", PhotonTargets.All, damageDone, LocalPlayerMove.Instance.PView.viewID, hitPoint);
+        if (currentHealth <= 0)
         {
             if(Type == ZombieType.Infected)
             {

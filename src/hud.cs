@@ -565,7 +565,7 @@ public class hud : MonoBehaviour {
             hudPlayer.transform.Rotate(0f,25f * Time.deltaTime,0f);
         }
  
-        voiceStateText.text = PhotonVoiceNetwork.ClientState.ToString();
+        if (voiceStateText.text != "TRANSMIT") voiceStateText.text = PhotonVoiceNetwork.ClientState.ToString();   // TRANSMIT stays while the talk button is held
 
         foodSlider.value = PlayerManager.instance.food;
         energySlider.value = PlayerManager.instance.energy;

@@ -18,6 +18,9 @@ public abstract class World : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "tests-prefs-" + Guid.NewGuid() + ".json"));
         Environment.SetEnvironmentVariable("WEB_HOST", null);
         Engine.Reset();
+        // the game's registries, which the objects' OnDestroy would empty
+        Zombie.AllZombiesById.Clear(); ZombieAreaManager.AllZonesById.Clear();
+        Wildlife.AllAnimalsById.Clear(); WildlifeManager.AllWildlifeManagersById.Clear();
         Application.logMessageReceived += Keep;
     }
 

@@ -21,10 +21,11 @@ namespace UnityEngine
             set { Sync(); if (value && !updatePos) Write(); updatePos = value; }
         }
 
-        /// <summary>The agent's own position; setting it moves the agent (and the transform when updatePosition).</summary>
+        /// <summary>The agent's own position (the transform's while the agent is off); setting it moves the agent (and the
+        /// transform when updatePosition).</summary>
         public Vector3 nextPosition
         {
-            get { Sync(); return simPos; }
+            get { if (!isActiveAndEnabled) return transform.position; Sync(); return simPos; }
             set { Sync(); simPos = value; if (updatePos) Write(); }
         }
 

@@ -280,11 +280,17 @@ namespace UnityEngine
         const float ContactMargin = 0.01f;
         static Dictionary<(int, int, bool), Contact> contacts = new Dictionary<(int, int, bool), Contact>();
         class Contact { public Collider a, b; public Rigidbody ra, rb; public bool trigger; }
+        static readonly bool[,] ignoredLayers = new bool[32, 32];   // the project's layer collision matrix, unticked pairs
+
+        /// <summary>Host side (as the project's physics settings): colliders of these two layers no longer touch (no
+        /// trigger or collision messages between them).</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
+            ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
 
         static Physics()
         {
             Engine.FixedSystems += FixedStep;
-            Engine.Resetting += () => { contacts.Clear(); gravity = new Vector3(0f, -9.81f, 0f); };
+            Engine.Resetting += () => { contacts.Clear(); gravity = new Vector3(0f, -9.81f, 0f); Array.Clear(ignoredLayers); };
         }
         internal static void Init() { }
 
@@ -418,6 +424,7 @@ namespace UnityEngine
                 {
                     var (b, bb, rb) = entries[j];
                     if (a.gameObject == b.gameObject || (ra != null && ra == rb)) continue;
+                    if (ignoredLayers[a.gameObject.layer, b.gameObject.layer]) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (trigger)
                     {
