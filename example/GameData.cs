@@ -43,6 +43,17 @@ public static partial class Scenes
     static readonly string[] DefaultClothes = { "tops-tshirt", "legs-jeans", "feet-runners" };
     #endregion
 
+    #region Shop (G16): the in-game shop's groups and the item groups each offers (InvManager's getItemCost prices them;
+    // the weapons in name order, as the scene's Weapons Container sorts them)
+    static readonly (string group, string[] items)[] ShopTable = {
+        ("weapons", new[] { "hand-gunak47", "hand-gunautosniper", "hand-guncarbine", "hand-guncarbinemg", "hand-gunm24",
+            "hand-gunm24electrovibe", "hand-gunm24nskull", "hand-gunm24sweetleaf", "hand-gunnew", "hand-hatchet" }),
+        ("clothing", new[] { "tops-blackassault", "legs-blackcargo", "feet-camoworkboots", "head-heavyhelmet", "tops-heavygear", "legs-heavypants" }),
+        ("foodmeds", new[] { "food-soup", "drnk-water", "meds-bandage", "meds-painkillers" }),
+        ("extra", new[] { "xtra-ammo", "xtra-fuel", "xtra-bag" }),
+    };
+    #endregion
+
     #region Guns (G9): GameManager.GunProps; the first GunName the held item's name contains counts, so longer first
     static readonly GameManager.GunProperties[] GunTable = {
         GunRow("gunm24nskull", 1.5f, 450, 8, true), GunRow("gunm24electrovibe", 1.5f, 430, 8, true),

@@ -19,7 +19,7 @@ public static partial class Scenes
         public InvManager inv;
         public GameObject playerCameraThird, playerCameraFirst, cameraThird, cameraFirst, cameraScope, cameraCar, cameraDie;
         public Camera cameraHud;
-        public GameObject waterLQ, waterHQ;
+        public GameObject waterLQ, waterHQ, underWater;
         public PlaceItem placeItem;
         public GameManager game;
     }
@@ -104,6 +104,9 @@ public static partial class Scenes
         h.hudDead = Make("DeadScreen", root.transform);
         h.dieMessage = Make<TextMesh>("DieMessage", h.hudDead.transform);
         h.hudScope = Make("ScopeScreen", root.transform);
+        Level.underWater = Make<Image>("UnderWater", root.transform).gameObject;   // the view tinted while under water
+        Make<hint>("hint", root.transform);   // the controls, listed in a corner while playing
+        Make<TouchHandler>("TouchHandler");
 
         // the player model of the inventory screen, dressed as the player is
         var hp = Make<hudPlayer>("HudPlayer", root.transform);
@@ -218,7 +221,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region World (G1 start): the ground, the water and the spawn markers of GameData
+    #region World (G1 start, G4 the water): the ground, the water and the spawn markers of GameData
     static void BuildLevelWorld()
     {
         // a deep block, so whatever sinks into it is pushed back out at the top
@@ -226,8 +229,16 @@ public static partial class Scenes
         ground.size = new Vector3(1000f, 100f, 1000f);
         ground.transform.position = new Vector3(0f, -50f, 0f);
         ground.gameObject.AddComponent<Terrain>();
-        var water = new[] { "WaterLQ", "WaterHQ" }.Select(n => Make<MeshRenderer>(n, null, "water").gameObject).ToArray();
-        water[0].transform.position = water[1].transform.position = new Vector3(0f, -20f, 0f);
+        // the water, low and high quality (the quality setting shows one), on layers 3 and 4: a lake's surface, a thin
+        // sheet 3 above the ground over 20 x 20 (a trigger: nothing stands on it), so whoever walks in is under it
+        var water = new[] { ("WaterLQ", "water"), ("WaterHQ", "Water") }.Select(w =>
+        {
+            var surface = Make<BoxCollider>(w.Item1, null, w.Item2);
+            surface.isTrigger = true;
+            surface.size = new Vector3(20f, 0.1f, 20f);
+            surface.transform.position = new Vector3(30f, 3f, -30f);
+            return surface.gameObject.AddComponent<MeshRenderer>().gameObject;
+        }).ToArray();
         Level.waterLQ = water[0];
         Level.waterHQ = water[1];
         SpawnMarkers("SpawnPlayer", "spawnPlayer", PlayerSpawns);
@@ -348,6 +359,7 @@ public static partial class Scenes
         gm.cameraDie = Level.cameraDie;
         gm.waterLQ = Level.waterLQ;
         gm.waterHQ = Level.waterHQ;
+        gm.underWaterEffects = new[] { Level.underWater };
         gm.hudScope = Level.hud.hudScope;
         gm.loliteButtonColor = Color.grey;
 

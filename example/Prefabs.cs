@@ -64,7 +64,7 @@ public static partial class Scenes
         var focus = Make("CamFocus", root.transform);
         focus.transform.localPosition = new Vector3(0, 0.8f, 0);
         var remote = Make<CapsuleCollider>("remoteCollider", root.transform);
-        Make<BoxCollider>("playerCarCollider", root.transform).isTrigger = true;
+        Make<BoxCollider>("playerCarCollider", root.transform, "playercarcollider").isTrigger = true;   // its own layer, as DamageMan reads it
         Make<MeshRenderer>("talkingIcon", root.transform).gameObject.AddComponent<HighlightRecorder>();
         Make<MeshRenderer>("speakingIcon", root.transform).gameObject.AddComponent<HighlightSpeaker>();
         var mapIcon = Make<UnityEngine.UI.Image>("MinimapIcon", root.transform);   // G17: white for oneself, else grey, green for a friend

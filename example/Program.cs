@@ -86,7 +86,9 @@ public static class Program
     /// <summary>A tap on a world object: mouse (or touch, on a phone) at its screen point for a frame, and its pointer click.</summary>
     static void Tap(GameObject target)
     {
-        var cam = Camera.main;
+        // a HUD object is seen through the camera on the HUD layer, the world through the main camera
+        var cam = LayerMask.LayerToName(target.layer) == "hud"
+            ? UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.layer == target.layer) : Camera.main;
         var point = cam != null ? cam.WorldToScreenPoint(target.transform.position) : Vector3.zero;
         Input.mousePosition = point;
         bool phone = Application.isMobilePlatform;
@@ -100,10 +102,12 @@ public static class Program
         UIInput.Click(target);
     }
 
-    /// <summary>What the screen shows: each active button, toggle, input field, text, text mesh and slider.</summary>
+    /// <summary>What the screen shows: each active button, toggle, input field, text, text mesh, slider and image with a
+    /// picture, and the world items within a tap's reach.</summary>
     public static IEnumerable<string> Look(GameObject only = null)
     {
         var roots = only != null ? new[] { only } : Engine.Roots;
+        var cam = Camera.main;
         foreach (var t in roots.SelectMany(r => r.GetComponentsInChildren<Transform>()))
         {
             var go = t.gameObject;
@@ -114,6 +118,11 @@ public static class Program
             if (go.GetComponent<Slider>() is Slider s) yield return "slider " + go.name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture);
             if (go.GetComponent<Text>() is Text x && x.text != "") yield return "text " + go.name + ": " + x.text;
             if (go.GetComponent<TextMesh>() is TextMesh m && m.text != "") yield return "text " + go.name + ": " + m.text;
+            if (go.GetComponent<Image>() is Image im && im.enabled && im.sprite != null) yield return "image " + go.name + ": " + im.sprite.name;
+            // a world item on the screen within a tap's reach (20), by the name `tap` takes
+            if (go.layer == LayerMask.NameToLayer("inventory") && cam != null && cam.WorldToScreenPoint(go.transform.position) is var p
+                && p.z is > 0 and < 20 && p.x is >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
+                yield return "item " + go.name;
         }
     }
 }

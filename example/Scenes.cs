@@ -9,12 +9,12 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // The layer table: the numbers the code uses (3 and 4 water, 8 inventory, 10 car ground, 26 and 27 for punches).
+    // The layer table: the numbers the code uses (3 and 4 water, 8 inventory, 10 car ground, 24 a player's car trigger, 26 and 27 for punches).
     static readonly string[] layers = {
         "Default", "TransparentFX", "Ignore Raycast", "water", "Water", "UI", "", "",
         "inventory", "inventoryhidden", "carground", "inventoryhand", "hud", "player", "playerhead", "terrain",
         "staticobjects", "Obstacles", "zombie", "zombieRD", "vehicledriver", "vehiclepassenger", "Map Zones", "car",
-        "", "", "handtriggers", "animal", "", "", "", "" };
+        "playercarcollider", "", "handtriggers", "animal", "", "", "", "" };
 
     public static void Register()
     {

@@ -730,7 +730,7 @@ public class InvManager : Photon.MonoBehaviour
     public void processBtn(GameObject btnGO)
     {
         var toggle = btnGO.GetComponent<Toggle>();
-        lastSelection = toggle;
+        if (toggle != null) lastSelection = toggle;
         if ( (toggle != null) && (!toggle.isOn) ) return;//event received from an unselected button. ignore.
         string btnName = btnGO.name;
         var toggleVal = string.Empty;

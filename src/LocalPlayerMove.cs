@@ -895,6 +895,7 @@ public class LocalPlayerMove : MonoBehaviour {
 							startedPunchingLeft = false;
 							punchingLeft = false;
 							stopanimate("punchLeft");
+							animlayer2 = "";	// else this frame's animate call starts the punch again
 							attacking = false;
 						}
 						else
@@ -916,6 +917,7 @@ public class LocalPlayerMove : MonoBehaviour {
 							startedPunchingRight = false;
 							punchingRight = false;
 							stopanimate("punchRight");
+							animlayer2 = "";	// else this frame's animate call starts the punch again
 							attacking = false;
 						}
 						else

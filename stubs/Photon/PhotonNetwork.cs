@@ -23,6 +23,7 @@ public static class PhotonNetwork
     static List<Action> pending = new List<Action>();
     static int generation;
     internal static readonly List<RoomInfo> serverRooms = new List<RoomInfo>();
+    internal static readonly List<(string method, object target, object[] args)> sent = new List<(string, object, object[])>();
     static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
     static readonly Dictionary<int, int> lastSubId = new Dictionary<int, int>();
     static readonly Dictionary<(Type, string), MethodInfo[]> rpcMethods = new Dictionary<(Type, string), MethodInfo[]>();
@@ -44,6 +45,7 @@ public static class PhotonNetwork
         pending = new List<Action>();
         generation++;
         serverRooms.Clear();
+        sent.Clear();
         views.Clear();
         lastSubId.Clear();
         player = new PhotonPlayer(true, -1, "");
@@ -429,6 +431,29 @@ public static class PhotonNetwork
         UnityEngine.Object.Destroy(targetGo);
     }
 
+    // ---- host side: other players entering and leaving this client's room (a leaving master hands on to the lowest ID) ----
+    internal static PhotonPlayer OtherEnters()
+    {
+        var other = new PhotonPlayer(false, playerList.Max(p => p.ID) + 1, "");
+        others.Add(other);
+        currentRoom.playerCount++;
+        Send("OnPhotonPlayerConnected", other);
+        return other;
+    }
+
+    internal static void OtherLeaves(int id)
+    {
+        var other = others.First(p => p.ID == id);
+        others.Remove(other);
+        currentRoom.playerCount--;
+        if (id == masterId)
+        {
+            masterId = playerList.Min(p => p.ID);
+            Send("OnMasterClientSwitched", masterClient);
+        }
+        Send("OnPhotonPlayerDisconnected", other);
+    }
+
     // ---- RPCs: with one client only the local player receives anything ----
     static bool CanSend(string methodName)
     {
@@ -441,6 +466,7 @@ public static class PhotonNetwork
     {
         if (!CanSend(methodName)) return;
         if (view.viewID < 1) { Debug.LogError("Illegal view ID:" + view.viewID + " method: " + methodName + " GO:" + view.gameObject.name); return; }
+        sent.Add((methodName, target, args ?? new object[0]));
         bool local = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer
             || target == PhotonTargets.AllBufferedViaServer || (target == PhotonTargets.MasterClient && isMasterClient);
         if (local) ExecuteRpc(view, methodName, args ?? new object[0]);
@@ -451,6 +477,7 @@ public static class PhotonNetwork
         if (!CanSend(methodName)) return;
         if (target == null) { Debug.LogError("RPC failed. Parameter player must not be null. Call was: " + methodName); return; }
         if (view.viewID < 1) { Debug.LogError("Illegal view ID:" + view.viewID + " method: " + methodName + " GO:" + view.gameObject.name); return; }
+        sent.Add((methodName, target, args ?? new object[0]));
         if (target.ID == player.ID) ExecuteRpc(view, methodName, args ?? new object[0]);
     }
 
@@ -530,4 +557,14 @@ public static class PhotonServer
 
     /// <summary>The server's rooms with all their custom properties (also the ones this client created).</summary>
     public static RoomInfo[] Rooms => PhotonNetwork.serverRooms.ToArray();
+
+    /// <summary>Every RPC this client sent in a room, in order: method name, target (PhotonTargets or PhotonPlayer), arguments.</summary>
+    public static IReadOnlyList<(string method, object target, object[] args)> Sent => PhotonNetwork.sent;
+
+    /// <summary>Another player enters this client's room (OnPhotonPlayerConnected).</summary>
+    public static PhotonPlayer PlayerEnters() => PhotonNetwork.OtherEnters();
+
+    /// <summary>Another player leaves this client's room: if it was the master, the lowest ID left takes over
+    /// (OnMasterClientSwitched); then OnPhotonPlayerDisconnected.</summary>
+    public static void PlayerLeaves(int id) => PhotonNetwork.OtherLeaves(id);
 }
