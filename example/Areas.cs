@@ -1,15 +1,17 @@
 // The level's map areas and minimap (G21): trigger boxes on layer "Map Zones" (MapArea), the area name the HUD shows
-// on entering (text and underline, faded out), the minimap's location and coordinate readouts (Minimap, on the HUD's
-// Minimap object) and the camera that follows the player from above (MinimapCamera).
+// on entering (text and underline, faded out), and the minimap: its camera following the player from above
+// (MinimapCamera) with Minimap on it, whose location and coordinate readouts sit on the HUD's minimap.
 using UnityEngine;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    #region Map areas (G21): name, centre and size; one around the player's spawn markers, one a short walk north
+    #region Map areas (G21): name, centre and size; one around the player's spawn markers, one a short walk south
+    // (north of the spawn lie the crafting resources and a car; south, a lane between the items' markers and the
+    // other car, x 6 to 9, is clear)
     static readonly (string name, Vector3 centre, Vector3 size)[] AreaTable = {
         ("Survivor Camp", new Vector3(5, 0, 5), new Vector3(18, 40, 18)),    // x and z -4..14: both spawn markers
-        ("Old Farm", new Vector3(5, 0, 36), new Vector3(40, 40, 40)),        // z 16..56: 2 past the camp's edge
+        ("Old Farm", new Vector3(5, 0, -26), new Vector3(40, 40, 40)),       // z -46..-6: 2 past the camp's edge
     };
     #endregion
 

@@ -70,7 +70,8 @@ public static partial class Scenes
     static readonly Vector3[] PlayerSpawns = { new Vector3(0, 0, 0), new Vector3(10, 0, 10) };
     // items: a grid of 8 x 8 markers 10 apart, so the ~190 items the master spawns lie a few to a marker
     static readonly Vector3[] ItemSpawns = Enumerable.Range(0, 64).Select(i => new Vector3(i % 8 * 10 - 35, 0, i / 8 * 10 - 35)).ToArray();
-    static readonly Vector3[] CarSpawns = { new Vector3(15, 0, -5), new Vector3(-15, 0, 12) };
+    // cars: each marker about 12 from both player markers, a short walk from either (the master picks one per car)
+    static readonly Vector3[] CarSpawns = { new Vector3(12, 0, -2), new Vector3(-2, 0, 12) };
     #endregion
 
     #region Day and night (G20): DayNightMan's hours of game time per real second

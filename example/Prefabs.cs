@@ -77,8 +77,11 @@ public static partial class Scenes
         anims.punchRightAnimation = AnimClip("punchRight", 0.6f);
         anims.hitAnimation = AnimClip("hit", 0.8f);
         anims.recoilAnimation = AnimClip("recoil", 0.3f);
+        foreach (var clip in new[] { anims.punchLeftAnimation, anims.punchRightAnimation, anims.hitAnimation, anims.recoilAnimation })
+            model.AddClip(clip, clip.name);   // the model's Animation holds these clips, so they last their lengths
 
         var move = root.AddComponent<LocalPlayerMove>();
+        move.enabled = false;   // GameManager.initPlayer enables the local player's own; others' copies stay off
         move.jumpSpeed = 12f;   // against moveplayer's gravity of about 50 a second: a jump of about 1.4 up, half a second
         move.campivot = focus;
         move.spineRotateBone = spine;

@@ -1599,6 +1599,7 @@ public class GameManager : MonoBehaviour {
 		if (state == "dead") {
 			return;
 		}
+		if (incar) getInOutCar();
 		aa.instance.resetItems();
 		aa.instance.ppgopos = 0;
 		aa.instance.ppgophealth = 0;

@@ -21,6 +21,7 @@ public abstract class World : IDisposable
         // the game's registries, which the objects' OnDestroy would empty
         Zombie.AllZombiesById.Clear(); ZombieAreaManager.AllZonesById.Clear();
         Wildlife.AllAnimalsById.Clear(); WildlifeManager.AllWildlifeManagersById.Clear();
+        UnityEngine.Random.InitState(7);   // the same world each run: spawn points, items, zombies' choices
         Application.logMessageReceived += Keep;
     }
 

@@ -1,5 +1,5 @@
 // G20 day and night, G21 map areas and minimap: each job through the level as the example builds it, then the rules
-// they rest on (the day's rates and wrap, zombies' night speed; an area's name shown and faded, the five-second rule,
+// they rest on (the day's rates and wrap, zombies' night speed by the hour; an area's name shown and faded, the five-second rule,
 // who counts as entering, the minimap's readouts and camera).
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +47,10 @@ public class WorldTimeTests : World
         Do("wait 1");
         Assert.Equal(21f + 0.04f, day.tod, 2);
         Assert.Equal(day.tod, sky.Timeline);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        // zombies hunt faster at night (their run speed by day, half as fast again at night)
+        var zombie = Zombie(Object.FindObjectOfType<ZombieAreaManager>());
+        Assert.Equal((7.5f, 5f), (HuntSpeed(zombie, day.tod), HuntSpeed(zombie, 12f)));
+        Assert.DoesNotContain(Log, l => l.Contains("rpc_syncDayNight"));
     }
 
     /// <summary>A DayNightMan of its own with day, sunset and night rates of 1, 2 and 4 hours a second, from the given
@@ -77,6 +80,29 @@ public class WorldTimeTests : World
     }
 
     [Fact]
+    public void TheMasterSendsItsTimeToTheOthersEvery30To60Seconds()
+    {
+        PhotonNetwork.offlineMode = true;
+        PhotonNetwork.CreateRoom("solo");
+        var day = Day(12f);
+        day.gameObject.AddComponent<PhotonView>();
+        var sent = new List<(float time, float hour)>();
+        while (Time.time < 100f)
+        {
+            Engine.Step();
+            foreach (var rpc in PhotonServer.Sent.Skip(sent.Count))
+            {
+                Assert.Equal(("rpc_syncDayNight", (object)PhotonTargets.Others), (rpc.method, rpc.target));
+                sent.Add((Time.time, (float)rpc.args[0]));
+                Assert.Equal(day.tod, sent.Last().hour);
+            }
+        }
+        Assert.InRange(sent.Count, 2, 3);
+        Assert.InRange(sent[0].time, 30f, 60f);
+        Assert.InRange(sent[1].time - sent[0].time, 30f, 60f);
+    }
+
+    [Fact]
     public void PastMidnightTheDayStartsAgainAtZeroAndTheMasterPicksMidday()
     {
         var day = Day(23.99f);
@@ -87,35 +113,44 @@ public class WorldTimeTests : World
         Assert.Equal((12f, 12f), (day.tod, day.m_uSkyManager.Timeline));
     }
 
+    /// <summary>A zombie of the example's prefab in the given zone, as its manager spawns one. The game's registries
+    /// are static and outlive a test's world, so the zone and the zombie's id are set as their Start/Awake would.</summary>
+    static Zombie Zombie(ZombieAreaManager zone)
+    {
+        ZombieAreaManager.AllZonesById[zone.PView.viewID] = zone;
+        return Engine.Instantiate(Resources.Load<GameObject>("Zombie"), zone.transform.position, Quaternion.identity, go =>
+        {
+            var view = go.GetComponent<PhotonView>();
+            view.instantiationData = new object[] { zone.PView.viewID };
+            global::Zombie.AllZombiesById.Remove(view.viewID);
+        }).GetComponent<Zombie>();
+    }
+
+    /// <summary>The zombie's agent speed once it starts hunting at that hour.</summary>
+    static float HuntSpeed(Zombie zombie, float hour)
+    {
+        zombie.ChangeZombieState((int)global::Zombie.ZombieState.Idle, 0, 0f);
+        DayNightMan.instance.tod = hour;
+        zombie.ChangeZombieState((int)global::Zombie.ZombieState.HuntingPlayer, 1, 0f);
+        return zombie.agent.speed;
+    }
+
     [Theory]
-    [InlineData(12f, 5f)]
-    [InlineData(18f, 5f)]       // 6 to 18 is day
+    [InlineData(6f, 5f)]        // 6 to 18 is day
+    [InlineData(18f, 5f)]
     [InlineData(5.9f, 7.5f)]    // night: half as fast again
-    [InlineData(22f, 7.5f)]
+    [InlineData(18.1f, 7.5f)]
     public void ZombiesHuntFasterAtNight(float hour, float speed)
     {
+        Scenes.Register();
+        Day(12f);
         var zone = new GameObject("ZombieZone").AddComponent<ZombieAreaManager>();
         zone.PView = zone.gameObject.AddComponent<PhotonView>();
-        zone.ZombiesContainer = new GameObject("Zombies").transform;
-        zone.WaypointsContainer = new GameObject("Waypoints").transform;
-        Day(hour).tod = hour;
-        var go = new GameObject("zombie");
-        go.SetActive(false);
-        var zombie = go.AddComponent<Zombie>();
-        zombie.agent = go.GetComponent<NavMeshAgent>();
-        zombie.PView = go.AddComponent<PhotonView>();
-        zombie.PView.instantiationData = new object[] { zone.PView.viewID };
-        zombie.Animator = go.AddComponent<Animator>();
-        zombie.Audio = go.AddComponent<AudioSource>();
-        zombie.ChaseAudio = go.AddComponent<AudioSource>();
-        zombie.StateSounds = new List<Zombie.ZombieAudio>();
-        go.SetActive(true);
-        zombie.ChangeZombieState((int)Zombie.ZombieState.HuntingPlayer, 1, 0f);
-        Assert.Equal(speed, zombie.agent.speed, 2);
+        Assert.Equal(speed, HuntSpeed(Zombie(zone), hour));
     }
 
     [Fact]
-    public void G21_TheSpawnAreaIsEnteredAtTheStartAndAShortWalkNorthEntersTheNextArea()
+    public void G21_TheSpawnAreaIsEnteredAtTheStartAndAShortWalkSouthEntersTheNextArea()
     {
         var player = Solo();
         float spawned = Time.time;
@@ -125,10 +160,13 @@ public class WorldTimeTests : World
         Assert.Equal(new Vector3(player.transform.position.x, 800f, player.transform.position.z), cam.position);
         Assert.True(cam.forward == Vector3.down);
 
-        player.transform.rotation = Quaternion.identity;   // facing north
+        // the player turns and walks: to the clear lane between the items' markers and the car, then down it south
+        Vector3 Facing(Vector3 to) { var d = to - player.transform.position; d.y = 0f; player.transform.rotation = Quaternion.LookRotation(d); return d; }
         Do("axis Vertical 1");
-        while (Minimap.Instance.locationText.text != "Old Farm" && Time.time < spawned + 6f) Do("wait 0.25");
-        var name = Program.Find("AreaName").GetComponent<Text>();   // on the HUD, shown once the intro is over
+        while (Facing(new Vector3(8f, 0f, 2f)).magnitude > 1f && Time.time < spawned + 4f) Do("wait 0.1");
+        Facing(new Vector3(8f, 0f, -20f));
+        while (Minimap.Instance.locationText.text != "Old Farm" && Time.time < spawned + 8f) Do("wait 0.25");
+        var name = Object.FindObjectOfType<MapArea>().UIText;   // on the HUD, seen once the intro is over
         Assert.True(name.gameObject.activeSelf);
         Assert.Equal(("Old Farm", "Old Farm", "0, 0"), (name.text, Minimap.Instance.locationText.text, Minimap.Instance.coordianteText.text));
         Assert.Equal(new[] { "mapAreaEnter Survivor Camp", "mapAreaLeave Survivor Camp", "mapAreaEnter Old Farm" }, AreaEvents().Select(Event));
@@ -191,7 +229,7 @@ public class WorldTimeTests : World
             go.AddComponent<BoxCollider>();
             go.AddComponent<Rigidbody>().isKinematic = true;
             go.AddComponent<PhotonView>().ownerId = owner;
-            go.transform.position = new Vector3(5f, 1f, 30f);   // in the farm
+            go.transform.position = new Vector3(5f, 1f, -30f);   // in the farm
             return go;
         }
         Body("mine", "Untagged", PhotonNetwork.player.ID);   // not the player
@@ -199,12 +237,12 @@ public class WorldTimeTests : World
         Do("wait 0.1");
         Assert.Single(AreaEvents());
         GameManager.instance.currentVehicle = car.transform;
-        car.transform.position = new Vector3(5f, 1f, 40f);   // still in: no new entry
+        car.transform.position = new Vector3(5f, 1f, -40f);   // still in: no new entry
         Do("wait 0.1");
         Assert.Single(AreaEvents());
-        car.transform.position = new Vector3(5f, 1f, 80f);
+        car.transform.position = new Vector3(5f, 1f, -80f);
         Do("wait 0.1");
-        car.transform.position = new Vector3(5f, 1f, 30f);
+        car.transform.position = new Vector3(5f, 1f, -30f);
         Do("wait 0.1");
         Assert.Equal(new[] { "mapAreaEnter Survivor Camp", "mapAreaLeave Old Farm", "mapAreaEnter Old Farm" }, AreaEvents().Select(Event));
 

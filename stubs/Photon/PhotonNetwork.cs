@@ -46,6 +46,7 @@ public static class PhotonNetwork
         generation++;
         serverRooms.Clear();
         sent.Clear();
+        lastActor = 0;
         views.Clear();
         lastSubId.Clear();
         player = new PhotonPlayer(true, -1, "");
@@ -432,9 +433,12 @@ public static class PhotonNetwork
     }
 
     // ---- host side: other players entering and leaving this client's room (a leaving master hands on to the lowest ID) ----
+    static int lastActor;
+
     internal static PhotonPlayer OtherEnters()
     {
-        var other = new PhotonPlayer(false, playerList.Max(p => p.ID) + 1, "");
+        lastActor = Math.Max(lastActor, playerList.Max(p => p.ID)) + 1;   // actor numbers aren't reused in a room
+        var other = new PhotonPlayer(false, lastActor, "");
         others.Add(other);
         currentRoom.playerCount++;
         Send("OnPhotonPlayerConnected", other);

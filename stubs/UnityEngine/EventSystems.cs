@@ -99,7 +99,7 @@ namespace UnityEngine.EventSystems
             Release(data);
             var clickHandler = Handler<IPointerClickHandler>(go);
             if (clickHandler != null && data.pointerPress == clickHandler) Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(data));
-            return data.pointerPress != null;
+            return !ReferenceEquals(data.pointerPress, null);   // taken, even when the click unloaded its scene
         }
 
         /// <summary>The pointer pressed down on go (and held), or released: the release goes to the object the held

@@ -230,9 +230,15 @@ namespace UnityEngine
             mode == ForceMode.Force ? f * (Time.fixedDeltaTime / mass) : mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime
             : mode == ForceMode.Impulse ? f / mass : f;
 
+        // A body at rest for a while sleeps, as Unity's do: no simulation until a force, a velocity or a move wakes it.
+        int restSteps;
+        Vector3 restPosition;
+        bool Sleeping() => restSteps > 10 && transform.position == restPosition && pendingVelocity == Vector3.zero && velocity == Vector3.zero;
+
         internal void Simulate(float dt, List<Physics.Shape> shapes)
         {
             if (isKinematic) { pendingVelocity = pendingAngular = Vector3.zero; return; }
+            if (Sleeping()) return;
             velocity += pendingVelocity; angularVelocity += pendingAngular;
             pendingVelocity = pendingAngular = Vector3.zero;
             if (useGravity) velocity += Physics.gravity * dt;
@@ -267,6 +273,8 @@ namespace UnityEngine
                 }
             }
             Physics.Shape.Update(shapes.Where(c => ReferenceEquals(c.body, this)));
+            restSteps = velocity.sqrMagnitude < 1e-6f && angularVelocity.sqrMagnitude < 1e-6f ? restSteps + 1 : 0;
+            if (restSteps > 10) { velocity = angularVelocity = Vector3.zero; restPosition = transform.position; }
         }
     }
 

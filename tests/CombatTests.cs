@@ -1,0 +1,220 @@
+// G7-G10 combat: punch, melee, guns, damage and death, through the level as the example builds it. The other player is
+// the host of a room this client joins: the test plays the host's part (its hello, its inventory and its Player copy,
+// instantiated as player 1's), so hits on that copy go out as DamageMan's hits for player 1 ("hit player id 1").
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests : World
+{
+    static void Prefs(params (string key, object value)[] prefs)
+    {
+        foreach (var (key, value) in prefs)
+            if (value is int i) PlayerPrefs.SetInt(key, i);
+            else PlayerPrefs.SetString(key, (string)value);
+    }
+
+    /// <summary>A solo game from the menu, past its intro: the local player.</summary>
+    static GameObject Solo(params (string, object)[] prefs)
+    {
+        Prefs(prefs);
+        Boot();
+        Do("wait 0.1");
+        Do("click btnMenuSolo");
+        Do("click btnSolo");
+        Do("wait 2.6");
+        return Turned(GameObject.Find("playerID1"));
+    }
+
+    /// <summary>A multiplayer game joined from the active games list, its host (player 1) answering: the local player 2.</summary>
+    static GameObject Joined(params (string, object)[] prefs)
+    {
+        Prefs(prefs);
+        Scenes.Room("Dawn", 1, "16", "0", "", "0", "US");
+        Boot();
+        Do("wait 0.1");
+        Do("click btnMenuMulti");
+        Do("click btnMenuActiveGames");
+        Do("click btnActiveGame(Clone)");
+        Do("wait 0.5");
+        Engine.Call(MasterManager.instance, "rpc_sayHelloFromMaster", 2);
+        Engine.Call(InvManager.instance, "rpc_sendFullInventory", 2, "");
+        Do("wait 3.2");   // past the intro
+        return Turned(GameObject.Find("playerID2"));
+    }
+
+    static GameObject Turned(GameObject player)
+    {
+        player.transform.rotation = Quaternion.identity;   // facing +z
+        Do("wait 0.1");
+        return player;
+    }
+
+    /// <summary>The host's Player, as its instantiation arrives here, standing at pos facing +z like the local player.</summary>
+    static GameObject Host(Vector3 pos)
+    {
+        var host = Engine.Instantiate((GameObject)Resources.Load("Player"), pos, Quaternion.identity, c => c.GetComponent<PhotonView>().viewID = 1001);
+        host.name = "playerID1";
+        return host;
+    }
+
+    static Vector3 Ahead(GameObject me, float distance) => me.transform.position + Vector3.forward * distance;
+
+    static void Click(string name) => Assert.Empty(Do("click " + name));
+    int Count(string line) => Log.Count(l => l == line);
+    static bool Shown(string name) => Do("look").Any(l => l.Contains(" " + name));
+
+    [Fact]
+    public void G7_AFistHitsAnotherPlayerOncePerPunchAndCostsEnergy()
+    {
+        var me = Joined();
+        Host(Ahead(me, 0.9f));   // within a hand's reach, both of its colliders (body and remoteCollider)
+        PlayerManager.instance.food = 0;   // no food tops the energy back up
+        float energy = PlayerManager.instance.energy;
+        Click("BtnFire_punch");
+        var move = LocalPlayerMove.Instance;
+        Do("wait 0.1");
+        Assert.True(move.isPlayingPunchLeft() || move.isPlayingPunchRight());
+        Do("wait 1.1");
+        Assert.InRange(energy - PlayerManager.instance.energy, 0.4f, 0.5f);   // the punch, and a second's drain
+        Assert.Equal(1, Count("start>>> hit player id 1 =1"));   // one hit though two colliders are in reach
+        Assert.False(move.attacking || move.isPlayingPunchLeft() || move.isPlayingPunchRight());
+        Click("BtnFire_punch");
+        Do("wait 1.1");
+        Assert.Equal(1, Count("hit player id 1 =2"));
+        Do("wait 1.1");
+        Assert.Single(Log, l => l.StartsWith("hit player id 1"));   // no punch, no more hits
+    }
+
+    [Fact]
+    public void G7_TooLittleEnergyThrowsNoPunchAndFlashesNotEnoughEnergy()
+    {
+        var me = Joined();
+        Host(Ahead(me, 0.9f));
+        PlayerManager.instance.food = 0;
+        PlayerManager.instance.energy = 1.5f;
+        Click("BtnFire_punch");
+        Assert.True(Shown("NotEnoughEnergy"));
+        Do("wait 1");
+        Assert.False(LocalPlayerMove.Instance.attacking);
+        Assert.DoesNotContain(Log, l => l.Contains("hit player id"));
+        Assert.True(PlayerManager.instance.energy > 1.4f);
+    }
+
+    [Fact]
+    public void G8_AMeleeToolSwingsAndItsTriggerHitsWhatItTouches()
+    {
+        var me = Joined(("ppinvHand", "hand-pipe:e5f6"));
+        Host(Ahead(me, 0.9f));
+        PlayerManager.instance.food = 0;
+        float energy = PlayerManager.instance.energy;
+        Assert.True(Shown("BtnFire_melee"));
+        Click("BtnFire_melee");
+        Do("wait 0.5");
+        Assert.InRange(energy - PlayerManager.instance.energy, 1.5f, 1.6f);   // 0.8 on the click, 0.7 as the swing starts
+        Assert.Equal(1, Count("start>>> hit player id 1 =1"));   // once per 0.7 s while the swing lasts
+        Assert.Equal(1, Count("Melee.. damageman, about to do playermanager call..."));
+        Do("wait 0.8");
+        Assert.False(LocalPlayerMove.Instance.attacking);
+        int hits = Log.Count(l => l.Contains("hit player id 1"));
+        Do("wait 1");
+        Assert.Equal(hits, Log.Count(l => l.Contains("hit player id 1")));   // no swing, no hit
+    }
+
+    [Fact]
+    public void G9_AGunShootsAlongTheViewCentreWithCooldownRecoilAndSavedAmmo()
+    {
+        var me = Joined(("ppammo", 3), ("ppinvHand", "hand-gunm24:e5f6"));
+        var cam = Camera.main.transform;
+        Host(cam.position + cam.forward * 10f - Vector3.up * 0.5f);   // where the view's centre points
+        Assert.Equal("text AmmoText: 3", Do("look AmmoText").Single());
+        float pitch = LocalPlayerMove.Instance.currentXRotation;
+        Click("BtnFire_gun");
+        Assert.Contains(Log, l => l.StartsWith("Gun Hit collider="));
+        Assert.Equal(1, Count("start>>> hit player id 1 =1"));
+        Assert.InRange(pitch - LocalPlayerMove.Instance.currentXRotation, 4f, 8f);   // the m24's recoil of 8, half to all of it
+        Assert.Equal(2, PlayerPrefs.GetInt("ppammo"));
+        Assert.Equal("text AmmoText: 2", Do("look AmmoText").Single());
+        Do("wait 1");
+        Click("BtnFire_gun");   // the m24 fires every 1.5 s
+        Assert.Equal(2, aa.instance.ppammo);
+        Do("wait 0.6");
+        Click("BtnFire_gun");
+        Assert.Equal(1, aa.instance.ppammo);   // (the recoil has thrown the aim off the host)
+    }
+
+    [Fact]
+    public void G9_TheScopeIsOfferedForTheM24AndAutosniperOnly()
+    {
+        Joined(("ppinvHand", "hand-gunautosniper:e5f6"));
+        Click("BtnScope");
+        Assert.Equal("CameraScope", Camera.main.name);
+        Assert.True(GameManager.instance.hudScope.activeInHierarchy);
+        Click("BtnScope");
+        Assert.Equal("CameraFirstPerson", Camera.main.name);
+        Assert.False(GameManager.instance.hudScope.activeInHierarchy);
+        GameManager.instance.setHoldItem("hand-gunak47:a1b2", "hand-gunak47");
+        Assert.False(Shown("BtnScope"));
+    }
+
+    [Fact]
+    public void G9_NoAmmoPlaysNoammoAndShootsNothing()
+    {
+        var me = Joined(("ppammo", 0), ("ppinvHand", "hand-gunm24:e5f6"));
+        var cam = Camera.main.transform;
+        Host(cam.position + cam.forward * 10f - Vector3.up * 0.5f);
+        float pitch = LocalPlayerMove.Instance.currentXRotation;
+        Click("BtnFire_gun");
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip != null && a.clip.name == "noammo");
+        Assert.DoesNotContain(Log, l => l.StartsWith("Gun Hit"));
+        Assert.Equal(pitch, LocalPlayerMove.Instance.currentXRotation);
+        Assert.Equal(0, aa.instance.ppammo);
+    }
+
+    [Fact]
+    public void G10_HitsLessArmourThenDeathDropsEverythingAndReturnsToTheMenu()
+    {
+        var me = Joined(("ppinvHead", "head-armyhelmet:c3d4"), ("ppinvTops", "tops-heavygear:a1b2"), ("ppinvHand", "hand-pipe:e5f6"), ("ppinvs0", "food-soup:a1b2"));
+        var at = me.transform.position;
+        void Bite(int power) => DamageMan.instance.hit("zombie", "hand", power, at, 0, "zombie", me, at, Vector3.zero, 0f);
+        Bite(400);   // armour 50 of 100 counts half: 300 taken
+        Assert.Equal(700f, PlayerManager.instance.health);
+        Assert.Equal("slider HealthBar: 0.7", Do("look HealthBar").Single());
+        var blood = PlayerManager.instance.bloodFrame.GetComponent<UnityEngine.UI.Image>();
+        Do("wait 0.05");
+        Assert.True(blood.color.a > 0.9f);   // the blood frame shows, then fades over a second
+        Do("wait 1.5");
+        Assert.Equal(0f, blood.color.a, 2);
+
+        Bite(1000);
+        Assert.Equal("dead", GameManager.instance.state);
+        Assert.Contains(Log, l => l.StartsWith("DDNA event playerDeath") && l.Contains("killer: zombie"));
+        Assert.Equal("CameraDie", Camera.main.name);
+        Assert.NotNull(GameObject.Find("ragdoll2"));
+        var dropped = InvManager.instance.GetComponentsInChildren<ItemProps>(true).Concat(Object.FindObjectsOfType<ItemProps>())
+            .Where(i => (i.transform.position - at).magnitude < 2f && i.gameObject.layer == LayerMask.NameToLayer("inventory")).Select(i => i.name).ToList();
+        Assert.Contains("head-armyhelmet:c3d4", dropped);
+        Assert.Contains("hand-pipe:e5f6", dropped);
+        Assert.Contains("food-soup:a1b2", dropped);
+        Assert.Equal(("", "", 0), (PlayerPrefs.GetString("ppinvHead"), PlayerPrefs.GetString("ppinvs0"), PlayerPrefs.GetInt("ppgopos")));
+        Do("wait 8");
+        Assert.Contains("text DieMessage: EATEN BY ZOMBIES.", Do("look"));
+        Do("wait 3");
+        Assert.Equal("testmenu", Engine.CurrentScene);
+    }
+
+    [Fact]
+    public void G10_TheDeathCameraOrbitsAnotherPlayerComingNear()
+    {
+        var me = Joined();
+        DamageMan.instance.hit("zombie", "hand", 2000, me.transform.position, 0, "zombie", me, me.transform.position, Vector3.zero, 0f);
+        var die = GameManager.instance.cameraDie.transform;
+        var still = die.position;
+        Do("wait 0.5");
+        Assert.Equal(still, die.position);
+        var host = Host(Ahead(me, 5f));
+        Do("wait 1");
+        Assert.NotEqual(still, die.position);
+        Assert.Equal((host.transform.position - still).magnitude, (host.transform.position - die.position).magnitude, 1);
+    }
+}
