@@ -7,13 +7,6 @@ using Xunit;
 
 public class CombatTests : World
 {
-    static void Prefs(params (string key, object value)[] prefs)
-    {
-        foreach (var (key, value) in prefs)
-            if (value is int i) PlayerPrefs.SetInt(key, i);
-            else PlayerPrefs.SetString(key, (string)value);
-    }
-
     /// <summary>A solo game from the menu, past its intro: the local player.</summary>
     static GameObject Solo(params (string, object)[] prefs)
     {

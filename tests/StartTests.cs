@@ -6,14 +6,6 @@ using Xunit;
 
 public class StartTests : World
 {
-    static void Prefs(params (string key, object value)[] prefs)
-    {
-        foreach (var (key, value) in prefs)
-            if (value is int i) PlayerPrefs.SetInt(key, i);
-            else if (value is float f) PlayerPrefs.SetFloat(key, f);
-            else PlayerPrefs.SetString(key, (string)value);
-    }
-
     /// <summary>A solo game started as btnSolo starts it (menu.startGameSolo's settings, then the level), without the
     /// menu; one frame run.</summary>
     static GameObject StartSolo()

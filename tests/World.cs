@@ -35,6 +35,15 @@ public abstract class World : IDisposable
         Engine.Step();
     }
 
+    /// <summary>Saved prefs, as an earlier run would have left them.</summary>
+    protected static void Prefs(params (string key, object value)[] prefs)
+    {
+        foreach (var (key, value) in prefs)
+            if (value is int i) PlayerPrefs.SetInt(key, i);
+            else if (value is float f) PlayerPrefs.SetFloat(key, f);
+            else PlayerPrefs.SetString(key, (string)value);
+    }
+
     /// <summary>One typed command, as the example reads it; returns what it printed.</summary>
     protected static List<string> Do(string command) => Program.Command(command).ToList();
 
