@@ -33,6 +33,7 @@ public static partial class Scenes
         var cc = root.AddComponent<CharacterController>();
         cc.height = 2f;
         cc.radius = 0.4f;
+        cc.stepOffset = 0.5f;   // over the items lying about, tilted or two on top of each other
         var body = root.AddComponent<Rigidbody>();
         body.isKinematic = true;
         body.useGravity = false;
@@ -54,7 +55,7 @@ public static partial class Scenes
             var hand = Make<SphereCollider>(name, spine.transform, "handtriggers");
             hand.isTrigger = true;
             hand.radius = 0.15f;
-            hand.transform.localPosition = new Vector3(name.StartsWith("left") ? -0.3f : 0.3f, 0, 0.35f);
+            hand.transform.localPosition = new Vector3(name.StartsWith("left") ? -0.2f : 0.2f, 0, 0.6f);   // a punch's reach
             hand.gameObject.AddComponent<punchTrigger>();
             return hand.gameObject;
         }).ToArray();

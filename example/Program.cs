@@ -103,7 +103,7 @@ public static class Program
     }
 
     /// <summary>What the screen shows: each active button, toggle, input field, text, text mesh, slider and image with a
-    /// picture, and the world items within a tap's reach.</summary>
+    /// picture, the world items within a tap's reach and the creatures in view.</summary>
     public static IEnumerable<string> Look(GameObject only = null)
     {
         var roots = only != null ? new[] { only } : Engine.Roots;
@@ -123,6 +123,15 @@ public static class Program
             if (go.layer == LayerMask.NameToLayer("inventory") && cam != null && cam.WorldToScreenPoint(go.transform.position) is var p
                 && p.z is > 0 and < 20 && p.x is >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
                 yield return "item " + go.name;
+            // a creature on the screen (G11, G12): how far, how many degrees its middle is off the view's centre, what it plays
+            if ((go.GetComponent<Zombie>() != null || go.GetComponent<Wildlife>() != null) && cam != null
+                && cam.WorldToScreenPoint(go.transform.position) is var c && c.z > 0 && c.x >= 0 && c.x <= Screen.width && c.y >= 0 && c.y <= Screen.height)
+            {
+                var seen = cam.transform.InverseTransformPoint(go.GetComponent<Collider>().bounds.center);
+                string Degrees(float a, string plus, string minus) => Mathf.Abs(a).ToString("0", CultureInfo.InvariantCulture) + " " + (a < 0 ? minus : plus);
+                yield return "creature " + go.name + ": " + seen.magnitude.ToString("0", CultureInfo.InvariantCulture) + " away, "
+                    + Degrees(Mathf.Atan2(seen.x, seen.z) * Mathf.Rad2Deg, "right", "left") + ", " + Degrees(Mathf.Atan2(seen.y, seen.z) * Mathf.Rad2Deg, "up", "down") + " (" + go.GetComponent<Animator>().CurrentStateName + ")";
+            }
         }
     }
 }

@@ -53,6 +53,40 @@ public class CombatTests : World
 
     static Vector3 Ahead(GameObject me, float distance) => me.transform.position + Vector3.forward * distance;
 
+    /// <summary>The solo level's creatures once the zone's first two zombies have risen (2 s apart, each in about
+    /// 2.3 s), the world's items cleared (they play no part here and slow the physics).</summary>
+    static Zombie[] Risen()
+    {
+        foreach (var item in InvManager.instance.GetComponentsInChildren<ItemProps>()) Object.Destroy(item.gameObject);
+        Do("wait 4");
+        return Object.FindObjectsOfType<Zombie>().Where(z => z.agent.enabled).ToArray();
+    }
+
+    /// <summary>The player put where a walk would bring him: `distance` from the target, facing it.</summary>
+    static void Facing(GameObject me, Transform target, float distance)
+    {
+        var away = Vector3.Scale(me.transform.position - target.position, new Vector3(1f, 0f, 1f)).normalized;
+        me.transform.position = new Vector3(target.position.x, me.transform.position.y, target.position.z) + away * distance;
+        me.transform.rotation = Quaternion.LookRotation(-away);
+    }
+
+    /// <summary>Then turned until the view (over his shoulder) is on the target, and looking down a little as typed
+    /// (about 3 degrees), onto a body standing there.</summary>
+    static void Aiming(GameObject me, Transform target)
+    {
+        LocalPlayerMove.Instance.xRotation = 0f;
+        for (int i = 0; i < 3; i++)
+        {
+            Do("wait 0.05");
+            var view = Camera.main.transform;
+            var to = target.position - view.position;
+            me.transform.Rotate(0f, (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(view.forward.x, view.forward.z)) * Mathf.Rad2Deg, 0f);
+        }
+        Do("axis LookUpDown -1"); Do("wait 0.03"); Do("axis LookUpDown 0");
+    }
+
+    static float Damage(Zombie[] zombies) => zombies.Sum(z => 300f - z.currentHealth);
+
     static void Click(string name) => Assert.Empty(Do("click " + name));
     int Count(string line) => Log.Count(l => l == line);
     static bool Shown(string name) => Do("look").Any(l => l.Contains(" " + name));
@@ -77,6 +111,23 @@ public class CombatTests : World
         Assert.Equal(1, Count("hit player id 1 =2"));
         Do("wait 1.1");
         Assert.Single(Log, l => l.StartsWith("hit player id 1"));   // no punch, no more hits
+    }
+
+    [Fact]
+    public void G7_AFistHitsAZombieThatComesForThePlayerOncePerPunch()
+    {
+        var me = Solo();
+        var risen = Risen();
+        var z = risen[0];
+        Facing(me, z.transform, 3f);
+        z.PView.RPC("ChangeZombieState", PhotonTargets.All, 2, me.GetComponent<PhotonView>().viewID, 0f);   // it notices him
+        Do("wait 1.6");   // it turns to him, then comes within reach
+        Click("BtnFire_punch");
+        Do("wait 1");
+        Assert.Equal(150f, Damage(risen));   // once, though the hand stays in contact
+        Click("BtnFire_punch");
+        Do("wait 1");
+        Assert.Equal(300f, Damage(risen));   // (on whichever zombie is in reach: the other one comes too)
     }
 
     [Fact]
@@ -134,6 +185,42 @@ public class CombatTests : World
         Do("wait 0.6");
         Click("BtnFire_gun");
         Assert.Equal(1, aa.instance.ppammo);   // (the recoil has thrown the aim off the host)
+    }
+
+    [Fact]
+    public void G9_AShotIsHeardWithin75AndKillsTheZombieItHitsForACoin()
+    {
+        var me = Solo(("ppammo", 5), ("ppinvHand", "hand-gunautosniper:e5f6"));
+        var risen = Risen();
+        Facing(me, risen[0].transform, 80f);   // out of the zone's hearing: no one comes
+        Do("wait 0.05");
+        Click("BtnFire_gun");
+        Assert.DoesNotContain(risen, z => z.currentState == Zombie.ZombieState.HuntingPlayer);
+
+        Do("wait 1");   // the auto sniper's cooldown, 0.8 s
+        Facing(me, risen[0].transform, 10f);
+        Aiming(me, risen[0].transform);
+        int coins = aa.instance.ppzcoins;
+        Click("BtnFire_gun");
+        Assert.Contains("Gun Hit collider=Zombie(Clone) tag=zombie", Log.Select(l => l.Split(" hit distance")[0]));
+        Assert.Equal((-50f, coins + 1), (risen[0].currentHealth, aa.instance.ppzcoins));   // 350 of its 300
+        Assert.Equal(Zombie.ZombieState.HuntingPlayer, risen[1].currentState);   // the other one heard it
+        Assert.Equal(me.GetComponent<PhotonView>().viewID, risen[1].TargetPlayerId);
+        Do("wait 0.1");
+        Assert.Equal(Zombie.ZombieState.Dead, risen[0].currentState);
+    }
+
+    [Fact]
+    public void G9_AShotKillsAnAnimal()
+    {
+        var me = Solo(("ppammo", 5), ("ppinvHand", "hand-gunautosniper:e5f6"));
+        Risen();
+        var stag = Object.FindObjectsOfType<Wildlife>().First(a => a.Type == Wildlife.AnimalType.Stag);
+        Facing(me, stag.transform, 10f);
+        Aiming(me, stag.transform);
+        Click("BtnFire_gun");
+        Assert.Contains("Gun Hit collider=Stag(Clone) tag=Untagged", Log.Select(l => l.Split(" hit distance")[0]));
+        Assert.Equal(Wildlife.MentalState.Dying, stag.CurrentState);   // 350 of its 200
     }
 
     [Fact]

@@ -46,22 +46,28 @@ public class CreaturesTests : World
         Do("wait 2");   // the zone has spawned its count of 3 (one each 2 s)
         Assert.Equal(3, Zone.ZombiesContainer.GetComponentsInChildren<Zombie>().Length);
 
-        // the player comes within 8 of it: once it patrols again (an idle one waits 2-5 s) it notices him, turns to
-        // him, chases at run speed and hits him about once a second
-        Player.transform.position = z.transform.position + new Vector3(8f, 0f, 0f);
-        for (int i = 0; i < 24 && z.currentState != Zombie.ZombieState.HuntingPlayer; i++) Do("wait 0.25");
-        Assert.Contains("Target acquired - within minimum range", Log);
-        Assert.Equal(Zombie.ZombieState.HuntingPlayer, z.currentState);
+        // the player runs there from the spawn, turned toward the zone as typed (about 100 degrees a second): a
+        // zombie notices him, turns to him, chases at run speed and hits him about once a second
+        var to = Zone.transform.position - Player.transform.position;
+        float turn = Mathf.DeltaAngle(Player.transform.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+        Do("axis TurnLeftRight " + Mathf.Sign(turn)); Do(System.FormattableString.Invariant($"wait {Mathf.Abs(turn) / 100f:0.00}")); Do("axis TurnLeftRight 0");
+        Do("click ToggleRun");
+        Do("axis Vertical 1");
+        for (int i = 0; i < 60 && !Zone.ZombiesContainer.GetComponentsInChildren<Zombie>().Any(q => q.currentState == Zombie.ZombieState.HuntingPlayer); i++)
+            Do("wait 0.25");
+        Do("axis Vertical 0");
+        z = Zone.ZombiesContainer.GetComponentsInChildren<Zombie>().Single(q => q.currentState == Zombie.ZombieState.HuntingPlayer);
         Assert.Equal(Player.GetComponent<PhotonView>().viewID, z.TargetPlayerId);
         Assert.Equal(5f, z.agent.speed);
-        Do("wait 3.5");
+        for (int i = 0; i < 40 && Vector3.Distance(z.transform.position, Player.transform.position) > 1.01f; i++) Do("wait 0.25");
         Assert.True(Vector3.Distance(z.transform.position, Player.transform.position) <= 1.01f);
+        Do("wait 2");
         Assert.InRange(Health, 500f, 901f);
         Assert.Equal(3, Zone.ZombiesContainer.childCount);   // and no more
     }
 
     [Fact]
-    public void AZombieSeesAPlayerInFrontWithin30ButNotBehindAndLosesHimOutOfRange()
+    public void AZombieSeesAPlayerInFrontWithin30ButNotBehindLosesHimOutOfRangeAndNoticesHimWithin10()
     {
         StartSolo();
         var z = SpawnZombie(0);
@@ -82,6 +88,12 @@ public class CreaturesTests : World
         Assert.Contains("Target lost - moved out of range", Log);
         Assert.Equal(Zombie.ZombieState.Patrolling, z.currentState);
         Assert.Equal(2f, z.agent.speed);
+
+        // within 10 it notices him whichever way it faces
+        Player.transform.position = z.transform.position - z.transform.forward * 8f;
+        Do("wait 1.2");
+        Assert.Contains("Target acquired - within minimum range", Log);
+        Assert.Equal(Zombie.ZombieState.HuntingPlayer, z.currentState);
     }
 
     [Fact]

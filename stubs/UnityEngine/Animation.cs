@@ -178,6 +178,9 @@ namespace UnityEngine
         public void AddTransition(string from, string to, Func<Animator, bool> when = null, float duration = 0f) =>
             transitions.Add(new Transition { from = from, to = to, when = when, duration = duration });
 
+        /// <summary>The state playing now (what the screen shows), null before the first update.</summary>
+        public string CurrentStateName => current?.name;
+
         State Add(string name) { var s = new State { name = name }; states.Add(s); return s; }
         State Find(string name, bool make) => states.FirstOrDefault(s => s.name == name || "Base Layer." + s.name == name) ?? (make && name != null ? Add(name) : null);
 
