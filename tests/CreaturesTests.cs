@@ -97,6 +97,21 @@ public class CreaturesTests : World
     }
 
     [Fact]
+    public void AHuntingZombieGivesUpMoreThan60FromItsZone()
+    {
+        StartSolo();
+        var z = SpawnZombie(0);
+        Do("wait 2.1");
+        var away = (z.transform.position - Zone.transform.position).normalized;
+        Player.transform.position = z.transform.position + away * 55f;   // within its range, out of the zone
+        z.PView.RPC("ChangeZombieState", PhotonTargets.All, 2, Player.GetComponent<PhotonView>().viewID, 0f);
+        for (int i = 0; i < 60 && z.currentState == Zombie.ZombieState.HuntingPlayer; i++) Do("wait 0.25");
+        Assert.Contains("Target lost - moved out of area of interest", Log);
+        Assert.Equal(Zombie.ZombieState.Patrolling, z.currentState);
+        Assert.InRange(Vector3.Distance(z.transform.position, Zone.WaypointsContainer.position), 59f, 62f);
+    }
+
+    [Fact]
     public void AHitZombieHuntsItsAttackerFasterAtNight()
     {
         StartSolo();
