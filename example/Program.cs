@@ -108,6 +108,9 @@ public static class Program
     {
         var roots = only != null ? new[] { only } : Engine.Roots;
         var cam = Camera.main;
+        bool OnScreen(GameObject g, float reach) => cam != null && cam.WorldToScreenPoint(g.transform.position) is var p
+            && p.z > 0 && p.z < reach && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+        string Degrees(float a, string plus, string minus) => Mathf.Abs(a).ToString("0", CultureInfo.InvariantCulture) + " " + (a < 0 ? minus : plus);
         foreach (var t in roots.SelectMany(r => r.GetComponentsInChildren<Transform>()))
         {
             var go = t.gameObject;
@@ -120,15 +123,11 @@ public static class Program
             if (go.GetComponent<TextMesh>() is TextMesh m && m.text != "") yield return "text " + go.name + ": " + m.text;
             if (go.GetComponent<Image>() is Image im && im.enabled && im.sprite != null) yield return "image " + go.name + ": " + im.sprite.name;
             // a world item on the screen within a tap's reach (20), by the name `tap` takes
-            if (go.layer == LayerMask.NameToLayer("inventory") && cam != null && cam.WorldToScreenPoint(go.transform.position) is var p
-                && p.z is > 0 and < 20 && p.x is >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
-                yield return "item " + go.name;
+            if (go.layer == LayerMask.NameToLayer("inventory") && OnScreen(go, 20f)) yield return "item " + go.name;
             // a creature on the screen (G11, G12): how far, how many degrees its middle is off the view's centre, what it plays
-            if ((go.GetComponent<Zombie>() != null || go.GetComponent<Wildlife>() != null) && cam != null
-                && cam.WorldToScreenPoint(go.transform.position) is var c && c.z > 0 && c.x >= 0 && c.x <= Screen.width && c.y >= 0 && c.y <= Screen.height)
+            if ((go.GetComponent<Zombie>() != null || go.GetComponent<Wildlife>() != null) && OnScreen(go, float.MaxValue))
             {
                 var seen = cam.transform.InverseTransformPoint(go.GetComponent<Collider>().bounds.center);
-                string Degrees(float a, string plus, string minus) => Mathf.Abs(a).ToString("0", CultureInfo.InvariantCulture) + " " + (a < 0 ? minus : plus);
                 yield return "creature " + go.name + ": " + seen.magnitude.ToString("0", CultureInfo.InvariantCulture) + " away, "
                     + Degrees(Mathf.Atan2(seen.x, seen.z) * Mathf.Rad2Deg, "right", "left") + ", " + Degrees(Mathf.Atan2(seen.y, seen.z) * Mathf.Rad2Deg, "up", "down") + " (" + go.GetComponent<Animator>().CurrentStateName + ")";
             }

@@ -57,7 +57,7 @@ public class CombatTests : World
     /// 2.3 s), the world's items cleared (they play no part here and slow the physics).</summary>
     static Zombie[] Risen()
     {
-        foreach (var item in InvManager.instance.GetComponentsInChildren<ItemProps>()) Object.Destroy(item.gameObject);
+        ClearWorldItems();
         Do("wait 4");
         return Object.FindObjectsOfType<Zombie>().Where(z => z.agent.enabled).ToArray();
     }

@@ -14,15 +14,6 @@ public class CreaturesTests : World
     static WildlifeManager Area => GameObject.Find("WildlifeArea").GetComponent<WildlifeManager>();
     static int Meat => InvManager.instance.GetComponentsInChildren<ItemProps>().Count(i => i.name.StartsWith("food-meatsm"));
 
-    static void StartSolo()
-    {
-        Boot();
-        Do("click btnMenuSolo");
-        Do("click btnSolo");
-        Do("wait 0.05");
-        foreach (var item in InvManager.instance.GetComponentsInChildren<ItemProps>()) Object.Destroy(item.gameObject);
-    }
-
     /// <summary>A zombie of the zone, as the zone's master spawns one, at a waypoint.</summary>
     static Zombie SpawnZombie(int waypoint = 0) =>
         PhotonNetwork.InstantiateSceneObject("Zombie", Zone.WaypointsContainer.GetChild(waypoint).position, Quaternion.identity, 0,
@@ -33,7 +24,7 @@ public class CreaturesTests : World
     [Fact]
     public void G11_ZombiesRiseInTheZonePatrolItAndHuntAndHitAPlayerWhoComesNear()
     {
-        StartSolo();
+        StartSoloWithoutItems();
         Do("wait 2.3");   // the zone's first spawn, 2 s in: it rises out of the ground at a waypoint
         var z = Zone.ZombiesContainer.GetComponentsInChildren<Zombie>().Single();
         Assert.True(z.transform.position.y < -1f && !z.agent.enabled);
@@ -69,7 +60,7 @@ public class CreaturesTests : World
     [Fact]
     public void AZombieSeesAPlayerInFrontWithin30ButNotBehindLosesHimOutOfRangeAndNoticesHimWithin10()
     {
-        StartSolo();
+        StartSoloWithoutItems();
         var z = SpawnZombie(0);
         Do("wait 2.1");
         z.PView.RPC("ChangeZombieState", PhotonTargets.All, 1, 2, 0f);   // patrolling toward the far corner
@@ -99,7 +90,7 @@ public class CreaturesTests : World
     [Fact]
     public void AHuntingZombieGivesUpMoreThan60FromItsZone()
     {
-        StartSolo();
+        StartSoloWithoutItems();
         var z = SpawnZombie(0);
         Do("wait 2.1");
         var away = (z.transform.position - Zone.transform.position).normalized;
@@ -114,7 +105,7 @@ public class CreaturesTests : World
     [Fact]
     public void AHitZombieHuntsItsAttackerFasterAtNight()
     {
-        StartSolo();
+        StartSoloWithoutItems();
         var z = SpawnZombie(1);
         Do("wait 2.1");
         DayNightMan.instance.tod = 22f;
@@ -132,7 +123,7 @@ public class CreaturesTests : World
     [InlineData(22f, 22.25f, 22.75f)]   // at night a quarter to three quarters of an hour later
     public void AKilledZombiePaysOneCoinLiesDeadAndWakesByTheTimeOfDay(float tod, float earliest, float latest)
     {
-        StartSolo();
+        StartSoloWithoutItems();
         var z = SpawnZombie(3);
         Do("wait 2.1");
         DayNightMan.instance.tod = tod;
@@ -161,7 +152,7 @@ public class CreaturesTests : World
     [Fact]
     public void G12_AnimalsRoamTheirAreaGetNervousAndFleeAsThePlayerComesNearAndAKilledRabbitLeavesMeatAndSinks()
     {
-        StartSolo();
+        StartSoloWithoutItems();
         Do("wait 1.2");
         var animals = Area.GetComponentsInChildren<Wildlife>();
         Assert.Equal(new[] { Wildlife.AnimalType.Rabbit, Wildlife.AnimalType.Stag }, animals.Select(a => a.Type).OrderBy(t => t));
@@ -196,7 +187,7 @@ public class CreaturesTests : World
     [Fact]
     public void TheAreaSpawnsUpToMaxAnimalsOfEachKindAndAStagLeavesFourMeats()
     {
-        StartSolo();
+        StartSoloWithoutItems();
         Area.MinRespawnTime = Area.MaxRespawnTime = 0.5f;
         Do("wait 4.2");
         int Count(Wildlife.AnimalType t) => Area.GetComponentsInChildren<Wildlife>().Count(a => a.Type == t);

@@ -14,11 +14,7 @@ public class VehiclesTests : World
     /// The world's items are cleared first, so the frames run fast. Returns the car the vehicle button is for.</summary>
     static Transform WalkToACar()
     {
-        Boot();
-        Do("click btnMenuSolo");
-        Do("click btnSolo");
-        Do("wait 0.05");
-        foreach (var item in InvManager.instance.GetComponentsInChildren<ItemProps>()) Object.Destroy(item.gameObject);
+        StartSoloWithoutItems();
         var p = Player.transform;
         var nearest = Cars.cars.OrderBy(c => (c.position - p.position).magnitude).First();
         Assert.InRange((nearest.position - p.position).magnitude, 6f, 18f);

@@ -35,6 +35,21 @@ public abstract class World : IDisposable
         Engine.Step();
     }
 
+    /// <summary>A solo game from the menu, its world's items cleared (they slow the physics where they play no part).</summary>
+    protected static void StartSoloWithoutItems()
+    {
+        Boot();
+        Do("click btnMenuSolo");
+        Do("click btnSolo");
+        Do("wait 0.05");
+        ClearWorldItems();
+    }
+
+    protected static void ClearWorldItems()
+    {
+        foreach (var item in InvManager.instance.GetComponentsInChildren<ItemProps>()) UnityEngine.Object.Destroy(item.gameObject);
+    }
+
     /// <summary>Saved prefs, as an earlier run would have left them.</summary>
     protected static void Prefs(params (string key, object value)[] prefs)
     {
