@@ -103,7 +103,7 @@ public static class Program
     }
 
     /// <summary>What the screen shows: each active button, toggle, input field, text, text mesh, slider and image with a
-    /// picture, the world items within a tap's reach and the creatures in view.</summary>
+    /// picture, the world items within a tap's reach and the creatures in view; then the labels drawn and the sky's time.</summary>
     public static IEnumerable<string> Look(GameObject only = null)
     {
         var roots = only != null ? new[] { only } : Engine.Roots;
@@ -132,5 +132,9 @@ public static class Program
                     + Degrees(Mathf.Atan2(seen.x, seen.z) * Mathf.Rad2Deg, "right", "left") + ", " + Degrees(Mathf.Atan2(seen.y, seen.z) * Mathf.Rad2Deg, "up", "down") + " (" + go.GetComponent<Animator>().CurrentStateName + ")";
             }
         }
+        if (only != null) yield break;
+        // the labels the scripts' OnGUI drew in the latest frame (the hint's controls), and the sky's time of day
+        foreach (var label in GUI.labels.Where(l => l != "")) yield return "label " + label.Trim().Replace("\n", " / ");
+        foreach (var sky in UnityEngine.Object.FindObjectsOfType<uSkyManager>()) yield return "sky " + sky.Timeline.ToString("0.00", CultureInfo.InvariantCulture);
     }
 }

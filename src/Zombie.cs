@@ -517,6 +517,7 @@ public class Zombie : MonoBehaviour
         PView.RPC("TakeHit", PhotonTargets.All, damageDone, LocalPlayerMove.Instance.PView.viewID, hitPoint);
         if (currentHealth <= 0)
         {
+            aa.instance.ppzkills++;
             if(Type == ZombieType.Infected)
             {
                 aa.instance.ppzcoins++;

@@ -101,6 +101,7 @@ public class ChatTests : World
         for (int i = 1; i <= 17; i++) { Say("Cy", "m" + i); Engine.Step(); }   // 22 sent: the 2 oldest go
         Assert.Equal(20, Entries().Length);
         Assert.Equal(("m17", "yo"), (Entries()[0].chatMessage.text, Entries()[19].chatMessage.text));
+        Assert.DoesNotContain(Log, l => l.Contains("Exception"));   // each removed entry's OnDestroy reached its icon
     }
 
     [Fact]

@@ -208,6 +208,12 @@ public class CombatTests : World
         Assert.Equal(me.GetComponent<PhotonView>().viewID, risen[1].TargetPlayerId);
         Do("wait 0.1");
         Assert.Equal(Zombie.ZombieState.Dead, risen[0].currentState);
+        // the kill counts among his own on the menu's leaders panel, once he is back there
+        Do("click BtnMenu");
+        Do("click BtnMainMenu");
+        Do("wait 0.5");
+        Do("click btnMenuLeaders");
+        Assert.Contains("input txtzkills: 1", Do("look panelLeaders"));
     }
 
     [Fact]

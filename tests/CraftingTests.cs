@@ -190,5 +190,7 @@ public class CraftingTests : World
         Do("wait 1");
         Assert.Null(GameObject.Find("PlacedItem(Clone)"));
         Assert.False(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
+        // its end inside the camp is no leave of the camp
+        Assert.DoesNotContain(DeltaDNA.DDNA.Instance.events, e => e.Name == "mapAreaLeave");
     }
 }

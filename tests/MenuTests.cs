@@ -318,10 +318,10 @@ public class MenuTests : World
     public void M10_ARewardVideoPaysTwentyCoinsOnlyWhenWatched()
     {
         Start("click btnMenuReward", "click btnWatchReward");
-        Assert.Equal((1, false), (Sounds("purchaseFail"), Shown("panelEarnedZcoins")));
-        GameObject.Find("menu").SendMessage("OnCompletedRewardVideo");
         Assert.Equal(("20 Z coins earned", "You have 20 z coins", 20), (Text("txtEarnedZcoins"), Text("txtZcoinBalance"), PlayerPrefs.GetInt("ppzcoins")));
-        Assert.Equal(1, Sounds("purchaseSuccess"));
+        Assert.Equal((1, true), (Sounds("purchaseSuccess"), Shown("panelEarnedZcoins")));
+        GameObject.Find("menu").SendMessage("OnFailedRewardVideo"); // the ad network's failure pays nothing
+        Assert.Equal((1, 20), (Sounds("purchaseFail"), PlayerPrefs.GetInt("ppzcoins")));
     }
 
     [Theory]

@@ -259,7 +259,7 @@ public class PlayingTests : World
         Do("wait 1.05");
         Assert.False(Shown("LoadingScreen"));
         Assert.Contains("button BtnMenu", Do("look"));
-        Assert.StartsWith("----CONTROLS----", GUI.labels.Single());   // the hint in a corner
+        Assert.Contains(Do("look"), l => l.StartsWith("label ----CONTROLS---- / W, S, A, D"));   // the hint in a corner
 
         Assert.True(Shown("WalkImage"));
         Do("click ToggleRun");

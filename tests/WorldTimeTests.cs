@@ -36,9 +36,10 @@ public class WorldTimeTests : World
         var day = DayNightMan.instance;
         var sky = Object.FindObjectOfType<uSkyManager>();
         Assert.Same(sky, day.m_uSkyManager);
-        Assert.Equal(12f, day.tod, 1);
+        Assert.Contains("sky 12.00", Do("look"));
         Do("wait 1");
         Assert.Equal(12f + 0.02f, day.tod, 2);   // GameData's day rate: 0.02 hours a second
+        Assert.Contains("sky 12.02", Do("look"));   // as the screen shows it
         Assert.Equal(day.tod, sky.Timeline);
 
         // the master's time arriving (rpc_syncDayNight, as sent to the others): night, and its faster rate from there

@@ -1,5 +1,6 @@
 // Stand-in for the game's ad plug-ins (AdController, AdManager, AdMediator): no ad is ever shown; an interstitial is
-// reported finished at once to its caller's OnAdComplete_ callback, a rewarded video as failed (OnFailedRewardVideo).
+// reported finished at once to its caller's OnAdComplete_ callback, a rewarded video as watched to the end
+// (OnCompletedRewardVideo).
 // The callbacks go to every script that has them (each belongs to one caller: menu, GameManager).
 using UnityEngine;
 
@@ -16,8 +17,8 @@ public class AdManager
 
     public bool showAds = true;
 
-    /// <summary>No video to show: the caller hears OnFailedRewardVideo at once.</summary>
-    public void showRewardedVideo(string placement) => Engine.SendToAll("OnFailedRewardVideo");
+    /// <summary>No video to show: the caller hears at once that it was watched to the end.</summary>
+    public void showRewardedVideo(string placement) => Engine.SendToAll("OnCompletedRewardVideo");
     public void showBannerAd() { }
     public void hideBannerAd() { }
     public void AdMobHideBanner() { }

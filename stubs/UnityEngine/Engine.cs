@@ -141,6 +141,7 @@ namespace UnityEngine
                 RunInvokes();
                 foreach (var c in ActiveComponents()) if (!(c is MonoBehaviour) && Enabled(c)) Guard(c.EngineUpdate);
                 foreach (var mb in ActiveBehaviours()) if (mb.started) Call(mb, "LateUpdate");
+                GUI.labels.Clear();
                 foreach (var mb in ActiveBehaviours()) Call(mb, "OnGUI");
                 ResumeCoroutines(typeof(WaitForEndOfFrame));
                 RunDestroys();
@@ -270,11 +271,11 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 bool active = go.activeInHierarchy;
-                foreach (var t in go.GetComponentsInChildren<Transform>(true).Reverse())
-                {
-                    foreach (var c in t.gameObject.components.ToList()) DestroyComponent(c, active && t.gameObject.activeInHierarchy);
-                    t.gameObject.destroyed = true;
-                }
+                var hierarchy = go.GetComponentsInChildren<Transform>(true).Reverse().ToList();
+                // every OnDestroy runs while the whole hierarchy can still be reached; then it is gone
+                foreach (var t in hierarchy)
+                    foreach (var c in t.gameObject.components.ToList()) DestroyComponent(c, active && t.gameObject.activeInHierarchy, false);
+                foreach (var t in hierarchy) { foreach (var c in t.gameObject.components) c.destroyed = true; t.gameObject.destroyed = true; }
                 go.transform.parentT?.children.Remove(go.transform);
             }
             else if (obj is Component comp)
@@ -286,12 +287,12 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        static void DestroyComponent(Component c, bool active)
+        static void DestroyComponent(Component c, bool active, bool mark = true)
         {
             if (c.destroyed) return;
             if (active && !c.go.isAsset) Deactivate(c);
             if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.invokes.Clear(); if (mb.awoken) Call(mb, "OnDestroy"); }
-            c.destroyed = true;
+            c.destroyed = mark;
         }
 
         // ---- messages ----

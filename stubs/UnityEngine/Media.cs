@@ -221,15 +221,11 @@ namespace UnityEngine
     public static class GUI
     {
         public static int depth { get; set; }
-        /// <summary>Host side: the text of each label of the latest frame's OnGUI (nothing is drawn).</summary>
+        /// <summary>Host side: the text of each label of the latest frame's OnGUI (nothing is drawn); the frame loop
+        /// empties it before each frame's OnGUI.</summary>
         public static readonly List<string> labels = new List<string>();
-        static int labelFrame = -1;
-        static GUI() { Engine.Resetting += () => { labels.Clear(); labelFrame = -1; }; }
-        public static void Label(Rect position, string text)
-        {
-            if (labelFrame != Time.frameCount) { labels.Clear(); labelFrame = Time.frameCount; }
-            labels.Add(text);
-        }
+        static GUI() { Engine.Resetting += () => labels.Clear(); }
+        public static void Label(Rect position, string text) => labels.Add(text);
         public static void Label(Rect position, string text, GUIStyle style) => Label(position, text);
     }
 

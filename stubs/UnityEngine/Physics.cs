@@ -452,7 +452,8 @@ namespace UnityEngine
             var before = contacts;
             contacts = now;
             foreach (var pair in now) Send(pair.Value, before.ContainsKey(pair.Key) ? "Stay" : "Enter");
-            foreach (var pair in before) if (!now.ContainsKey(pair.Key)) Send(pair.Value, "Exit");
+            // a destroyed collider leaves without a message, as in Unity 5
+            foreach (var pair in before) if (!now.ContainsKey(pair.Key) && !Object.IsNull(pair.Value.a) && !Object.IsNull(pair.Value.b)) Send(pair.Value, "Exit");
         }
 
         static void Send(Contact c, string phase)
