@@ -104,11 +104,7 @@ public static class PhotonNetwork
     public static PhotonPlayer[] playerList => new[] { player }.Concat(others).ToArray();
     /// <summary>The network clock in seconds: the frame loop's real time.</summary>
     public static double time => Time.realtimeSinceStartup;
-    public static int maxConnections
-    {
-        get => currentRoom?.maxPlayers ?? 0;
-        set { if (currentRoom != null) currentRoom.maxPlayers = value; }
-    }
+    public static int maxConnections => currentRoom?.maxPlayers ?? 0;
     public static int countOfRooms => isOffline || !connected ? 0 : serverRooms.Count;
     public static RoomInfo[] GetRoomList() => insideLobby ? serverRooms.Select(r => r.LobbyCopy()).ToArray() : new RoomInfo[0];
 
@@ -354,7 +350,7 @@ public static class PhotonNetwork
         }
         var ids = new List<int>();
         for (int i = 0; i < count; i++) ids.Add(AllocateViewId(owner, ids));
-        var info = new PhotonMessageInfo(player, time, null);
+        var info = new PhotonMessageInfo(player, null);
         var go = Engine.Instantiate(prefab, position, rotation, clone =>
         {
             var pvs = clone.GetComponentsInChildren<PhotonView>(true);
@@ -520,7 +516,7 @@ public static class PhotonNetwork
 
     static void ExecuteRpc(PhotonView view, string methodName, object[] args)
     {
-        var info = new PhotonMessageInfo(player, time, view);
+        var info = new PhotonMessageInfo(player, view);
         bool named = false;
         int called = 0;
         foreach (var mb in view.GetComponents<MonoBehaviour>())

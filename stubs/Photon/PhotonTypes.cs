@@ -37,7 +37,7 @@ public class PhotonPlayer
     public readonly bool isLocal;
     public int ID { get; internal set; }
     public string name { get; set; } = "";
-    public Hashtable customProperties { get; internal set; } = new Hashtable();
+    public Hashtable customProperties { get; } = new Hashtable();
 
     public PhotonPlayer(bool isLocal, int actorID, string name)
     {
@@ -54,15 +54,12 @@ public struct PhotonMessageInfo
 {
     public readonly PhotonPlayer sender;
     public readonly PhotonView photonView;
-    readonly double sent;
 
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
+    public PhotonMessageInfo(PhotonPlayer player, PhotonView view)
     {
         sender = player;
-        sent = timestamp;
         photonView = view;
     }
-    public double timestamp => sent;
 }
 
 /// <summary>The data of OnPhotonSerializeView: written by the owner, read by the others.</summary>
@@ -77,10 +74,6 @@ public class PhotonStream
         this.write = write;
         data = incomingData == null ? new List<object>() : new List<object>(incomingData);
     }
-
-    public bool isWriting => write;
-    public bool isReading => !write;
-    public object[] ToArray() => data.ToArray();
 
     void Pass<T>(ref T value)
     {
@@ -102,7 +95,7 @@ public class RoomInfo
     public string name { get; internal set; } = "";
     public int playerCount { get; internal set; }
     public int maxPlayers { get; internal set; }
-    public Hashtable customProperties { get; internal set; } = new Hashtable();
+    public Hashtable customProperties { get; } = new Hashtable();
 
     // the room as the lobby shows it: only the properties listed for the lobby
     internal RoomInfo LobbyCopy()

@@ -23,7 +23,6 @@ namespace UnityEngine
         internal readonly List<Transform> mixingTransforms = new List<Transform>();
 
         public AnimationClip clip { get; internal set; }
-        public string name { get; internal set; }
         public bool enabled { get; set; }
         public float weight { get; set; }
         public float time { get; set; }
@@ -31,7 +30,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
         public float length => clip != null ? clip.length : 1f;
-        public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
         public void AddMixingTransform(Transform mix, bool recursive = true) => mixingTransforms.Add(mix);
 
         internal void Stop() { enabled = false; weight = 0f; time = 0f; fadeSpeed = 0f; }
@@ -64,7 +62,7 @@ namespace UnityEngine
         {
             if (name == null) return null;
             if (!states.TryGetValue(name, out var s))
-                states[name] = s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+                states[name] = s = new AnimationState { clip = new AnimationClip { name = name } };
             return s;
         }
 
@@ -130,7 +128,6 @@ namespace UnityEngine
     {
         internal string shortName;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
         public bool IsName(string name) => shortName != null && (name == shortName || name == "Base Layer." + shortName);
     }
 
@@ -162,7 +159,7 @@ namespace UnityEngine
         float currentTime, nextTime, fadeTime, fadeLength, requestDuration, requestTime;
         bool requestFade, requestHasTime;
 
-        public float speed { get; set; } = 1f;
+        public float speed { get; } = 1f;
 
         // ---- host side ----
         /// <summary>Declares a state of the base layer; the first declared is the default state.</summary>
@@ -189,12 +186,8 @@ namespace UnityEngine
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 
         // ---- states ----
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
-            Request(stateName, false, 0f, normalizedTime);
         public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
             Request(stateName, true, transitionDuration, normalizedTime);
 
@@ -211,7 +204,7 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) => next != null;
 
         static AnimatorStateInfo Info(State s, float time) => s == null ? default :
-            new AnimatorStateInfo { shortName = s.name, length = s.length, normalizedTime = s.length > 0 ? time / s.length : 0f };
+            new AnimatorStateInfo { shortName = s.name, normalizedTime = s.length > 0 ? time / s.length : 0f };
 
         StateMachineBehaviour[] Behaviours(State s)
         {

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         internal static bool BuildingAsset;
         public static string CurrentScene { get; private set; } = "";
-        public static int CurrentSceneIndex => sceneOrder.IndexOf(CurrentScene);
         /// <summary>Stand-in systems (network, tweens, ...) that run once a frame, before the scripts' Update.</summary>
         public static event Action FrameSystems;
         /// <summary>Runs after each fixed step (physics contacts and triggers).</summary>
@@ -76,7 +75,6 @@ namespace UnityEngine
             pendingOperation = null;
             foreach (var go in Roots.Where(g => !g.dontDestroyOnLoad).ToList()) DestroyNow(go);
             CurrentScene = name;
-            Time.levelLoadTime = Time.time;
             var outer = deferred;
             deferred = new List<Component>();
             var loaded = deferred;
@@ -131,7 +129,6 @@ namespace UnityEngine
                     Time.inFixedStep = true;
                     foreach (var c in ActiveComponents()) { if (c is MonoBehaviour mb) { if (mb.enabledFlag && mb.started) Call(mb, "FixedUpdate"); } else if (Enabled(c)) Guard(c.EngineFixedUpdate); }
                     FixedSystems?.Invoke();
-                    ResumeCoroutines(typeof(WaitForFixedUpdate));
                     Time.inFixedStep = false;
                 }
                 FrameSystems?.Invoke();
@@ -372,7 +369,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested && !(y is Coroutine)) { co.stack.Push(nested); continue; }
                 co.waitFor = y is WaitForSeconds w ? new Wait { until = Time.time + w.seconds, frame = Time.frameCount }
                     : y is WaitForEndOfFrame ? new Wait { kind = typeof(WaitForEndOfFrame), frame = -1 }
-                    : y is WaitForFixedUpdate ? new Wait { kind = typeof(WaitForFixedUpdate), frame = -1 }
                     : y ?? new Wait { until = float.MinValue, frame = Time.frameCount };
                 return;
             }

@@ -38,7 +38,7 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public InputButton button { get; set; }
+        public InputButton button { get; }
         public GameObject pointerPress { get; set; }
     }
 
@@ -66,7 +66,7 @@ namespace UnityEngine.EventSystems
         }
 
         [SerializeField] List<Entry> m_Delegates = new List<Entry>();
-        public List<Entry> triggers { get => m_Delegates; set => m_Delegates = value; }
+        public List<Entry> triggers => m_Delegates;
 
         void Execute(EventTriggerType id, BaseEventData eventData)
         {
@@ -118,8 +118,8 @@ namespace UnityEngine.EventSystems
             return data.pointerPress != null;
         }
 
-        /// <summary>Text typed into the InputField on go (replacing what it held): it is clicked, its text set
-        /// (onValueChanged), then editing ends (onEndEdit). False if there is none, or it is inactive or not interactable.</summary>
+        /// <summary>Text typed into the InputField on go (replacing what it held): it is clicked, its text set, then
+        /// editing ends (onEndEdit). False if there is none, or it is inactive or not interactable.</summary>
         public static bool Type(GameObject go, string text)
         {
             var field = go != null ? go.GetComponent<InputField>() : null;

@@ -31,7 +31,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1f;
@@ -45,7 +44,6 @@ namespace UnityEngine
         bool ClipPlaying => playing && clip != null && (loop || Played < clip.length);
 
         public bool isPlaying => isActiveAndEnabled && (ClipPlaying || Now < oneShotsUntil);
-        public float time => ClipPlaying ? (loop && clip.length > 0 ? Played % clip.length : Played) : 0f;
 
         public void Play()
         {
@@ -112,7 +110,6 @@ namespace UnityEngine
                 }
                 return sharedMaterial;
             }
-            set => sharedMaterial = value;
         }
     }
 
@@ -161,10 +158,7 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        bool playing;
-        public bool isPlaying => playing && go.activeInHierarchy;
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
+        public void Play() { }
     }
 
     [RequireComponent(typeof(MeshRenderer))]
@@ -195,10 +189,7 @@ namespace UnityEngine
         static int level = (int)QualityLevel.Good;
         static QualitySettings() { Engine.Resetting += () => { level = (int)QualityLevel.Good; vSyncCount = 1; }; }
 
-        public static string[] names => Enum.GetNames(typeof(QualityLevel));
         [Obsolete] public static QualityLevel currentLevel { get => (QualityLevel)level; set => level = (int)value; }
-        public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = Mathf.Clamp(index, 0, names.Length - 1);
         public static int vSyncCount { get; set; } = 1;
     }
 
@@ -213,7 +204,7 @@ namespace UnityEngine
     {
         public GUIStyle() { }
         public string name { get; set; } = "";
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
         public int fontSize { get; set; }
         public static implicit operator GUIStyle(string styleName) => new GUIStyle { name = styleName };
     }
@@ -238,7 +229,7 @@ namespace UnityEngine
                   .SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled);
 
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;

@@ -8,9 +8,9 @@ namespace UnityEngine
         bool placed, hasPath, updatePos = true;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
+        public float angularSpeed { get; } = 120f;
         public float stoppingDistance { get; set; }
-        public bool updateRotation { get; set; } = true;
+        public bool updateRotation { get; } = true;
         public Vector3 velocity { get; private set; }
 
         /// <summary>False: only nextPosition advances and the transform stays put. Setting it true brings the transform

@@ -15,28 +15,19 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
-    /// <summary>What OnCollisionEnter/Stay/Exit receive: the other collider and its body; gameObject and transform are
-    /// the body's when it has one, else the collider's.</summary>
+    /// <summary>What OnCollisionEnter/Stay/Exit receive: the other collider and its body; gameObject is the body's when
+    /// it has one, else the collider's.</summary>
     public class Collision
     {
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
-        public Transform transform => gameObject?.transform;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     /// <summary>Only named by src/ (a misspelt handler the engine never calls).</summary>
-    public class ControllerColliderHit
-    {
-        public CharacterController controller { get; internal set; }
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider?.gameObject;
-    }
+    public class ControllerColliderHit { }
 
     /// <summary>Only named by src/ (an unused field).</summary>
     public class Collider2D : Behaviour { }
@@ -87,10 +78,10 @@ namespace UnityEngine
     /// <summary>Treated as the box around it (direction 0/1/2 = x/y/z).</summary>
     public class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
+        public Vector3 center { get; }
         public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
+        public float height { get; } = 2f;
+        public int direction { get; } = 1;
         Vector3 BoxSize() { var s = Vector3.one * (2f * radius); s[direction] = Mathf.Max(height, 2f * radius); return s; }
         internal override Bounds WorldBounds() => Physics.BoxBounds(transform, center, BoxSize());
         internal override bool RayHit(Vector3 origin, Vector3 dir, out float d, out Vector3 normal) => Physics.RayBox(transform, center, BoxSize(), origin, dir, out d, out normal);
@@ -103,11 +94,9 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; }
-        public float skinWidth { get; set; } = 0.08f;
+        public float skinWidth { get; } = 0.08f;
         public float stepOffset { get; set; } = 0.3f;
         public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-        public Vector3 velocity { get; private set; }
         float fallSpeed;
         const float eps = 1e-4f;
 
@@ -148,10 +137,8 @@ namespace UnityEngine
                 flags |= CollisionFlags.Below;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             if (isGrounded) fallSpeed = 0f;
-            collisionFlags = flags;
             var moved = box.center - start;
             transform.position += moved;
-            velocity = Time.deltaTime > 0 ? moved / Time.deltaTime : Vector3.zero;
             return flags;
         }
 
@@ -212,9 +199,9 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
+        public float mass { get; } = 1f;
+        public float drag { get; }
+        public float angularDrag { get; } = 0.05f;
         /// <summary>False takes the body's non-trigger colliders (not a CharacterController) out of contacts and blocking;
         /// ray casts and triggers still see them.</summary>
         public bool detectCollisions { get; set; } = true;
@@ -458,10 +445,9 @@ namespace UnityEngine
 
         static void Send(Contact c, string phase)
         {
-            Deliver(c.a, c.ra, c.trigger ? (object)c.b : new Collision { collider = c.b, rigidbody = c.rb, relativeVelocity = Velocity(c.rb) - Velocity(c.ra) }, c.trigger, phase);
-            Deliver(c.b, c.rb, c.trigger ? (object)c.a : new Collision { collider = c.a, rigidbody = c.ra, relativeVelocity = Velocity(c.ra) - Velocity(c.rb) }, c.trigger, phase);
+            Deliver(c.a, c.ra, c.trigger ? (object)c.b : new Collision { collider = c.b, rigidbody = c.rb }, c.trigger, phase);
+            Deliver(c.b, c.rb, c.trigger ? (object)c.a : new Collision { collider = c.a, rigidbody = c.ra }, c.trigger, phase);
         }
-        static Vector3 Velocity(Rigidbody rb) => rb != null ? rb.velocity : Vector3.zero;
 
         // To the scripts on the collider's object, and on its body's object when that is another one (disabled scripts too, as Unity does).
         static void Deliver(Collider self, Rigidbody body, object other, bool trigger, string phase)

@@ -15,21 +15,16 @@ namespace UnityEngine
         static float frameDelta;
         internal static bool inFixedStep;
         public static float deltaTime { get => inFixedStep ? fixedDeltaTime : frameDelta; private set => frameDelta = value; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        internal static float levelLoadTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             realtimeSinceStartup += dt;
             deltaTime = dt * timeScale;
@@ -37,7 +32,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = unscaledTime = fixedTime = realtimeSinceStartup = levelLoadTime = 0;
+            time = deltaTime = unscaledTime = fixedTime = realtimeSinceStartup = 0;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -60,8 +55,8 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
+        public Vector2 deltaPosition { get; }
+        public float deltaTime { get; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -76,8 +71,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches => touchList.ToArray();
         public static int touchCount => touchList.Length;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey => held.Count > 0;
         public static Touch GetTouch(int index) => touchList[index];
 
         // host side: state to hold from the next frame on
@@ -104,9 +97,7 @@ namespace UnityEngine
         // named buttons: held as keys of the same name ("Jump", "Fire1", ...)
         public static bool GetButton(string name) => GetKey(name);
         public static bool GetButtonDown(string name) => GetKeyDown(name);
-        public static bool GetButtonUp(string name) => GetKeyUp(name);
         public static float GetAxis(string name) => !axesReset && axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static void ResetInputAxes() { axesReset = true; before.UnionWith(held); }
 
         internal static void BeginFrame() { }
@@ -128,12 +119,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
-        public static float dpi => 96f;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
-        [Obsolete] public static bool lockCursor { get; set; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -149,13 +137,6 @@ namespace UnityEngine
         public static RuntimePlatform platform =>
             Enum.TryParse<RuntimePlatform>(Environment.GetEnvironmentVariable("UNITY_PLATFORM") ?? "", true, out var p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isEditor => false;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static string persistentDataPath => Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath));
-        [Obsolete] public static int loadedLevel => Engine.CurrentSceneIndex;
-        [Obsolete] public static string loadedLevelName => Engine.CurrentScene;
 
         [Obsolete] public static void LoadLevel(string name) => Engine.LoadScene(name);
         [Obsolete] public static void LoadLevel(int index) => Engine.LoadScene(Engine.SceneName(index));
@@ -175,7 +156,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, object message)
         {
             var text = message?.ToString() ?? "Null";
@@ -189,10 +169,6 @@ namespace UnityEngine
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception e) => Write(LogType.Exception, e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public static class PlayerPrefs
@@ -221,9 +197,6 @@ namespace UnityEngine
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
             var dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
@@ -252,7 +225,6 @@ namespace UnityEngine
             return assets.Where(a => (path == "" || a.Key.StartsWith(prefix)) && a.Value && type.IsInstanceOfType(a.Value))
                          .Select(a => a.Value).ToArray();
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public struct LayerMask
@@ -292,19 +264,12 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static AsyncOperation LoadScene(string sceneName) => Engine.LoadScene(sceneName);
         public static AsyncOperation LoadScene(int index) => Engine.LoadScene(Engine.SceneName(index));
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadScene(sceneName);
         public static AsyncOperation LoadSceneAsync(int index) => Engine.LoadScene(Engine.SceneName(index));
-        public static Scene GetActiveScene() => new Scene { name = Engine.CurrentScene, buildIndex = Engine.CurrentSceneIndex };
     }
 }
 

@@ -90,7 +90,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => Runtime.Clear();
 
         protected void AddCall(Delegate call) => Runtime.Add(call);
-        protected void RemoveCall(Delegate call) => Runtime.RemoveAll(d => d.Equals(call));
 
         /// <summary>Runs the persistent listeners, then gives the runtime ones to run.</summary>
         protected IEnumerable<T> Calls<T>(params object[] args) where T : Delegate
@@ -104,15 +103,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() { foreach (var call in Calls<UnityAction>()) call(); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) { foreach (var call in Calls<UnityAction<T0>>(arg0)) call(arg0); }
     }
 }
@@ -159,7 +155,7 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -238,29 +234,20 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>value is kept within minValue..maxValue (rounded with wholeNumbers); a change fires onValueChanged.
+    /// <summary>value is kept within minValue..maxValue (rounded with wholeNumbers).
     /// A slider without a fillRect gets a blank "Fill" child with an Image when one is asked for: missing art.</summary>
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
         [SerializeField] Transform m_FillRect;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value); }
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
         public Transform fillRect
         {
             get
@@ -274,34 +261,27 @@ namespace UnityEngine.UI
                 }
                 return m_FillRect;
             }
-            set => m_FillRect = value;
         }
 
         void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_WholeNumbers) v = Mathf.Round(v);
-            if (m_Value == v) return;
             m_Value = v;
-            m_OnValueChanged.Invoke(v);
         }
     }
 
-    /// <summary>Setting text to a new value fires onValueChanged and shows it in textComponent. UIInput.Type is the
-    /// host's typing (it fires onEndEdit too).</summary>
+    /// <summary>Setting text shows it in textComponent. UIInput.Type is the host's typing (it fires onEndEdit).</summary>
     public class InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
         [SerializeField] Text m_TextComponent;
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public SubmitEvent onEndEdit => m_OnEndEdit;
 
         public string text
         {
@@ -311,7 +291,6 @@ namespace UnityEngine.UI
                 value ??= "";
                 if (m_Text == value) return;
                 m_Text = value;
-                m_OnValueChanged.Invoke(m_Text);
                 if (m_TextComponent != null) m_TextComponent.text = m_Text;
             }
         }

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : YieldInstruction
     {
         const string HostVariable = "WEB_HOST";
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(5) };
@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             var host = Environment.GetEnvironmentVariable(HostVariable);
             if (string.IsNullOrEmpty(host)) { Finish(null, "Cannot resolve destination host"); return; }
             var web = new Uri(host);
@@ -47,14 +46,9 @@ namespace UnityEngine
             done = true;
         }
 
-        public string url { get; }
-        public bool isDone => done;
-        public float progress => done ? 1f : 0f;
         /// <summary>null on success; the reason on failure or an HTTP error status ("404 Not Found").</summary>
         public string error => done ? failure : null;
-        public byte[] bytes => done ? body : new byte[0];
         public string text => done ? Encoding.UTF8.GetString(body) : "";
-        public override bool keepWaiting => !done;
 
         /// <summary>Form-url-encoding, spaces as '+'.</summary>
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
