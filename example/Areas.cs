@@ -1,4 +1,4 @@
-// The level's map areas and minimap (G21): trigger boxes on layer "Map Zones" (MapArea), the area name the HUD shows
+// The level's map areas and minimap: trigger boxes on layer "Map Zones" (MapArea), the area name the HUD shows
 // on entering (text and underline, faded out), and the minimap: its camera following the player from above
 // (MinimapCamera) with Minimap on it, whose location and coordinate readouts sit on the HUD's minimap.
 using UnityEngine;
@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    #region Map areas (G21): name, centre and size; one around the player's spawn markers, one a short walk south
+    #region Map areas: name, centre and size; one around the player's spawn markers, one a short walk south
     // (north of the spawn lie the crafting resources and a car; south, a lane between the items' markers and the
     // other car, x 6 to 9, is clear)
     static readonly (string name, Vector3 centre, Vector3 size)[] AreaTable = {

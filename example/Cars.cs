@@ -1,4 +1,4 @@
-// G18 vehicles: the car prefab and the level's cars (VehicleMan's cars, seats and focus points), placed by the master at
+// Vehicles: the car prefab and the level's cars (VehicleMan's cars, seats and focus points), placed by the master at
 // the car markers of GameData; the car camera follows with SmoothFollowCar.
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,7 @@ public static partial class Scenes
 {
     static GameObject carPrefab;
 
-    #region Car prefab (G18): a car as the scene holds it, its pivot 2 above its wheels (spawnCarPosition lifts cars 2)
+    #region Car prefab: a car as the scene holds it, its pivot 2 above its wheels (spawnCarPosition lifts cars 2)
     // The root, named as the car (GameManager and DamageMan find the car number by that name), is the "near the car"
     // trigger tagged "car"; a solid body; the seats with their colliders on the layers DamageMan reads; headlights;
     // the third-person focus point and the first-person camera holder "camFP"; the engine sound.
@@ -46,7 +46,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region Cars in the level (G18): one per car marker, at its marker until the master's spawnCars places them
+    #region Cars in the level: one per car marker, at its marker until the master's spawnCars places them
     static partial void BuildLevelCars()
     {
         var vm = VehicleMan.instance;

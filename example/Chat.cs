@@ -1,4 +1,4 @@
-// G17, chat and friends, voice and talk: ChatMan's chat panel (message field, send and hack buttons, chat sound and
+// Chat and friends, voice and talk: ChatMan's chat panel (message field, send and hack buttons, chat sound and
 // voice toggles, the list the entries go into) and its chat entry prefab, the talk panel (TalkMan and its canvas).
 // The buttons that call GameManager (closing the panels) are wired in WireLevelChat, once GameManager exists.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The level's parts for combat (G7 punch, G8 melee, G9 guns, G10 damage and death): what the scene gives RDMan and the
+// The level's parts for combat (punch, melee, guns, damage and death): what the scene gives RDMan and the
 // death camera. The hand triggers are on the Player prefab, the melee tools' triggers and the guns' firepoints on the
 // item prefabs (Prefabs.cs), the gun table in GameData.cs; DamageMan and PlayerManager are made with the managers.
 using UnityEngine;
@@ -15,7 +15,7 @@ public static partial class Scenes
             Make<MeshRenderer>("body", root.transform);
         });
 
-        // the death camera (G10): RotateAndOrbit circles whatever CamTarget hands it, another player coming within 10 of it
+        // the death camera: RotateAndOrbit circles whatever CamTarget hands it, another player coming within 10 of it
         var die = Level.cameraDie;
         die.layer = LayerMask.NameToLayer("Ignore Raycast");
         var near = die.AddComponent<SphereCollider>();

@@ -1,7 +1,6 @@
-// Gathering, crafting and placing (G13-G15): the CraftTree with its recipes and the world's resources, the areas that
+// Gathering, crafting and placing: the CraftTree with its recipes and the world's resources, the areas that
 // give abilities, the crafting menu, the two popups, and the PlacedItem prefab with the placed fire's effect.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,7 +8,7 @@ using T = CraftItem.Type;
 
 public static partial class Scenes
 {
-    #region Recipes (G13, G14): the CraftTree's definitions, one CraftItem each
+    #region Recipes: the CraftTree's definitions, one CraftItem each
     // PropLink is the item group the backpack holds; time is the seconds to make it (to gather one unit of a resource);
     // tool is what gathering it takes in hand (None: bare hands); needs are the ingredients and the abilities a recipe
     // asks for. Items with no ingredients are not made but gathered or found (raw meat: from animals).
@@ -46,7 +45,7 @@ public static partial class Scenes
     const float GatherReachSqr = 225f, GatherEffortPerSecond = 2f;
     #endregion
 
-    #region Prefabs (G13-G15): the new items, the PlacedItem and the fire's effect
+    #region Prefabs: the new items, the PlacedItem and the fire's effect
     static GameObject fireEffect;
 
     static partial void RegisterCraftingPrefabs()
@@ -80,26 +79,10 @@ public static partial class Scenes
             root.AddComponent<ParticleSystem>();
             root.AddComponent<Light>();
         });
-
-        // Engine.Reset (a fresh process, for tests) runs no OnDestroy: the static state the game's OnDestroy clears
-        // is cleared here, as a new process would have it.
-        if (!resetHooked)
-        {
-            resetHooked = true;
-            Engine.Resetting += () =>
-            {
-                CraftTree.Definitions.Clear();
-                CraftTree.WorldResources.Clear();
-                UI_CraftableItem.Selected = null;
-                foreach (var (type, name) in new[] { (typeof(UI_CraftableItem), "OnSelectionChange"), (typeof(CraftWorldResource), "ReceiveItems") })
-                    type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            };
-        }
     }
-    static bool resetHooked;
     #endregion
 
-    #region Level (G13-G15): the CraftTree, the ability areas, the crafting menu and the popups
+    #region Level: the CraftTree, the ability areas, the crafting menu and the popups
     static partial void BuildLevelCrafting()
     {
         // the CraftTree: its recipes and the world's resources, each read from its children at Start

@@ -1,4 +1,4 @@
-// The creatures (G11 zombies, G12 wildlife): the zombie zone with its waypoints and the wildlife area, in the level as
+// The creatures (zombies, wildlife): the zombie zone with its waypoints and the wildlife area, in the level as
 // the scene holds them, and the "Zombie", "Rabbit" and "Stag" prefabs the master instantiates into them. Both lie a
 // short walk from the player's spawn (zombies north-east, animals south-west), far enough that a player standing at
 // the spawn is not noticed: zombies see 30 and always notice at 10, animals get nervous at 20 (rabbit) or 25 (stag).
@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    #region Zombie zone (G11): waypoints around its centre, the container its zombies join, its count
+    #region Zombie zone: waypoints around its centre, the container its zombies join, its count
     static readonly Vector3 ZombieZoneCentre = new Vector3(50f, 1f, 50f);
     // at body height (the zombie's pivot is its body's centre, like the player's)
     static readonly Vector3[] ZombieWaypoints = { new Vector3(40, 1, 40), new Vector3(60, 1, 40), new Vector3(60, 1, 60), new Vector3(40, 1, 60) };
@@ -14,7 +14,7 @@ public static partial class Scenes
 
     #endregion
 
-    #region Wildlife area (G12): the box the animals spawn and roam in, how many of each and their respawn times
+    #region Wildlife area: the box the animals spawn and roam in, how many of each and their respawn times
     static readonly Vector3 WildlifeCentre = new Vector3(-50f, 0f, -50f);
     static readonly Vector3 WildlifeSize = new Vector3(60f, 20f, 60f);
     static readonly int[] MaxAnimals = { 3, 2 };   // rabbits, stags (Wildlife.AnimalType)
@@ -51,7 +51,7 @@ public static partial class Scenes
         Resources.Register("Stag", Engine.BuildPrefab("Stag", root => BuildAnimalPrefab(root, Wildlife.AnimalType.Stag, 1.6f, 25, 12, 200, 2f, 8f)));
     }
 
-    #region Zombie prefab (G11): body, agent, animator states (ZombieSpawn on "Spawn"), weapon and network view
+    #region Zombie prefab: body, agent, animator states (ZombieSpawn on "Spawn"), weapon and network view
     static void BuildZombiePrefab(GameObject root)
     {
         root.layer = LayerMask.NameToLayer("zombie");
@@ -108,7 +108,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region Animal prefabs (G12): a controller standing on the ground, animator states, Wildlife's distances and speeds
+    #region Animal prefabs: a controller standing on the ground, animator states, Wildlife's distances and speeds
     static void BuildAnimalPrefab(GameObject root, Wildlife.AnimalType type, float height, int nervous, int fleeing, int health, float walk, float run)
     {
         root.layer = LayerMask.NameToLayer("animal");

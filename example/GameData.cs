@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    #region Items (G1 start, G5 pick-up, G6 inventory, G16 shop): every item group the code names
+    #region Items (start, pick-up, inventory, shop): every item group the code names
     // One "Prefabs Inventory/<group>" prefab each, with its ItemProps: armour (0-100, worn), damage (held),
     // health/food/energy (eaten, drunk or taken). All are useable and droppable but the default clothes (tshirt,
     // jeans, runners), which the backpack never holds. Guns get a firepoint; "hand-" groups not guns are melee tools.
@@ -43,7 +43,7 @@ public static partial class Scenes
     static readonly string[] DefaultClothes = { "tops-tshirt", "legs-jeans", "feet-runners" };
     #endregion
 
-    #region Shop (G16): the in-game shop's groups and the item groups each offers (InvManager's getItemCost prices them;
+    #region Shop: the in-game shop's groups and the item groups each offers (InvManager's getItemCost prices them;
     // the weapons in name order, as the scene's Weapons Container sorts them)
     static readonly (string group, string[] items)[] ShopTable = {
         ("weapons", new[] { "hand-gunak47", "hand-gunautosniper", "hand-guncarbine", "hand-guncarbinemg", "hand-gunm24",
@@ -54,7 +54,7 @@ public static partial class Scenes
     };
     #endregion
 
-    #region Guns (G9): GameManager.GunProps; the first GunName the held item's name contains counts, so longer first
+    #region Guns: GameManager.GunProps; the first GunName the held item's name contains counts, so longer first
     static readonly GameManager.GunProperties[] GunTable = {
         GunRow("gunm24nskull", 1.5f, 450, 8, true), GunRow("gunm24electrovibe", 1.5f, 430, 8, true),
         GunRow("gunm24sweetleaf", 1.5f, 420, 8, true), GunRow("gunm24", 1.5f, 400, 8, true),
@@ -65,7 +65,7 @@ public static partial class Scenes
         new GameManager.GunProperties { GunName = name, FireCooldown = cooldown, BaseDamage = damage, recoil = recoil, semiAuto = semiAuto };
     #endregion
 
-    #region Spawn markers (G1 start, G18 cars): SpawnMan's tagged markers on the ground (its top is y = 0)
+    #region Spawn markers (start, cars): SpawnMan's tagged markers on the ground (its top is y = 0)
     // players: 5 off the item markers' lines, so the three starting items are the only ones near a new player
     static readonly Vector3[] PlayerSpawns = { new Vector3(0, 0, 0), new Vector3(10, 0, 10) };
     // items: a grid of 8 x 8 markers 10 apart, so the ~190 items the master spawns lie a few to a marker
@@ -74,7 +74,7 @@ public static partial class Scenes
     static readonly Vector3[] CarSpawns = { new Vector3(12, 0, -2), new Vector3(-2, 0, 12) };
     #endregion
 
-    #region Day and night (G20): DayNightMan's hours of game time per real second
+    #region Day and night: DayNightMan's hours of game time per real second
     const float DayRate = 0.02f, SunsetRate = 0.01f, NightRate = 0.04f;
     #endregion
 }

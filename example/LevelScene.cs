@@ -52,10 +52,10 @@ public static partial class Scenes
     static partial void BuildLevelCars();
     static partial void BuildLevelChat();
     static partial void BuildLevelAreas();
-    static partial void BuildLevelCombat();   // Combat.cs: G7-G10 punch, melee, guns, damage and death
+    static partial void BuildLevelCombat();   // Combat.cs: punch, melee, guns, damage and death
     static partial void WireLevelChat(GameManager gm);   // the chat and talk panels' buttons that call GameManager
 
-    #region UI and its menus (G1 HUD, G6 inventory, G19 pause; G14 crafting adds its menu here)
+    #region UI and its menus (HUD, inventory, pause; crafting adds its menu here)
     static void BuildLevelUI()
     {
         var root = Make("UI", null, "UI");
@@ -83,7 +83,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region HUD (G1 start, G3 moving, G4 survival, G22 HUD): hud's screens, controls, bars and readouts
+    #region HUD (start, moving, survival, the HUD): hud's screens, controls, bars and readouts
     static void BuildLevelHud()
     {
         var root = Make("hud", null, "hud");
@@ -179,7 +179,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region Managers (G1 start; zombies, wildlife, crafting, shop, damage and the rest add theirs here)
+    #region Managers (start; zombies, wildlife, crafting, shop, damage and the rest add theirs here)
     static void BuildLevelManagers()
     {
         Make<SoundManager>("SoundManager").gameObject.AddComponent<AudioListener>();
@@ -221,7 +221,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region World (G1 start, G4 the water): the ground, the water and the spawn markers of GameData
+    #region World (start, the water): the ground, the water and the spawn markers of GameData
     static void BuildLevelWorld()
     {
         // a deep block, so whatever sinks into it is pushed back out at the top
@@ -257,7 +257,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region Inventory screen (G6): three backpacks of slots (toggle "invBtnN" holding its "Item" image; 16, 8 and 8
+    #region Inventory screen: three backpacks of slots (toggle "invBtnN" holding its "Item" image; 16, 8 and 8
     // as savePlayerItems keeps them), the body slots, the action buttons and the backpack tabs
     static void BuildLevelInventory()
     {
@@ -315,7 +315,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region Cameras (G1 start; G3 first/third person, G9 scope, G10 death, G18 car; the minimap adds its own)
+    #region Cameras (start; first/third person, scope, death, car; the minimap adds its own)
     // The player's camera holders are parented to the player as it spawns; the third-person camera looks over the
     // right shoulder, so the view's centre ray misses the player's own body. The HUD camera stands far below the world,
     // so the taps its ray tests meet only HUD objects placed before it.
@@ -341,7 +341,7 @@ public static partial class Scenes
     }
     #endregion
 
-    #region GameManager (G1 start): the game's state, its cameras and guns, and the handlers the HUD's buttons call
+    #region GameManager (start): the game's state, its cameras and guns, and the handlers the HUD's buttons call
     static void BuildLevelGameManager()
     {
         var gm = Make<GameManager>("GameManager");

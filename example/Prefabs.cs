@@ -6,10 +6,10 @@ public static partial class Scenes
 {
     static void RegisterPrefabs()
     {
-        // ---- the player (G1): PhotonNetwork.Instantiate("Player") ----
+        // ---- the player: PhotonNetwork.Instantiate("Player") ----
         Resources.Register("Player", Engine.BuildPrefab("Player", BuildPlayerPrefab));
 
-        // ---- inventory items (G1, G5, G6): "Prefabs Inventory/<group>", one per group of GameData's ItemTable ----
+        // ---- inventory items: "Prefabs Inventory/<group>", one per group of GameData's ItemTable ----
         foreach (var item in ItemTable)
             Resources.Register("Prefabs Inventory/" + item.group, Engine.BuildPrefab(item.group, root => BuildItemPrefab(root, item)));
         RegisterCraftingPrefabs();
@@ -24,7 +24,7 @@ public static partial class Scenes
     static partial void RegisterCarPrefabs();
     static partial void RegisterChatPrefabs();
 
-    #region Player prefab (G1): the body, its clothes, hands, cameras' focus and the network parts
+    #region Player prefab: the body, its clothes, hands, cameras' focus and the network parts
     // The pivot is the body's centre: the controller spans 1 below and above it, so it stands 1 above the ground.
     static void BuildPlayerPrefab(GameObject root)
     {
@@ -68,7 +68,7 @@ public static partial class Scenes
         Make<BoxCollider>("playerCarCollider", root.transform, "playercarcollider").isTrigger = true;   // its own layer, as DamageMan reads it
         Make<MeshRenderer>("talkingIcon", root.transform).gameObject.AddComponent<HighlightRecorder>();
         Make<MeshRenderer>("speakingIcon", root.transform).gameObject.AddComponent<HighlightSpeaker>();
-        var mapIcon = Make<UnityEngine.UI.Image>("MinimapIcon", root.transform);   // G17: white for oneself, else grey, green for a friend
+        var mapIcon = Make<UnityEngine.UI.Image>("MinimapIcon", root.transform);   // on the minimap: white for oneself, else grey, green for a friend
         mapIcon.gameObject.AddComponent<MinimapIconPlayer>().parentPlayer = root;
 
         var anims = root.AddComponent<PlayerAnimations>();
@@ -101,7 +101,7 @@ public static partial class Scenes
     static AnimationClip AnimClip(string name, float length) => new AnimationClip { name = name, length = length };
     #endregion
 
-    #region Inventory item prefab (G1, G5, G6): a small body on layer "inventory" with its ItemProps
+    #region Inventory item prefab: a small body on layer "inventory" with its ItemProps
     static void BuildItemPrefab(GameObject root, (string group, float armour, float damage, int health, float food, float energy) item)
     {
         root.layer = LayerMask.NameToLayer("inventory");
@@ -117,7 +117,7 @@ public static partial class Scenes
         props.energyIncrease = item.energy;
         props.Useable = true;
         props.Droppable = !DefaultClothes.Contains(item.group);
-        if (item.group.StartsWith("hand-") && !item.group.StartsWith("hand-gun")) root.AddComponent<meleeTrigger>();   // G8: a melee tool hits with its trigger
+        if (item.group.StartsWith("hand-") && !item.group.StartsWith("hand-gun")) root.AddComponent<meleeTrigger>();   // a melee tool hits with its trigger
         if (item.group.StartsWith("hand-gun"))
         {
             props.firepoint = Make("firepoint", root.transform);

@@ -124,7 +124,7 @@ public static class Program
             if (go.GetComponent<Image>() is Image im && im.enabled && im.sprite != null) yield return "image " + go.name + ": " + im.sprite.name;
             // a world item on the screen within a tap's reach (20), by the name `tap` takes
             if (go.layer == LayerMask.NameToLayer("inventory") && OnScreen(go, 20f)) yield return "item " + go.name;
-            // a creature on the screen (G11, G12): how far, how many degrees its middle is off the view's centre, what it plays
+            // a creature on the screen: how far, how many degrees its middle is off the view's centre, what it plays
             if ((go.GetComponent<Zombie>() != null || go.GetComponent<Wildlife>() != null) && OnScreen(go, float.MaxValue))
             {
                 var seen = cam.transform.InverseTransformPoint(go.GetComponent<Collider>().bounds.center);

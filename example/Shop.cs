@@ -1,4 +1,4 @@
-// The in-game shop (G16): ShopMan on an object named "ShopMan" (the billing stand-in answers it by that name) and its
+// The in-game shop: ShopMan on an object named "ShopMan" (the billing stand-in answers it by that name) and its
 // screen (hud.hudShop), the old 3D HUD on the "hud" layer: the HUD camera sees it and GameManager's taps reach it
 // (`tap NAME`), tapbutton handing each to ShopMan.processBtn by its name. The buttons show their caption (TextMesh),
 // each shop item its group name.

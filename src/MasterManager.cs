@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public partial class MasterManager : Photon.MonoBehaviour
+public class MasterManager : Photon.MonoBehaviour
 {
     const string rtLastID = "rtLastID";
 

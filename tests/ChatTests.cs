@@ -1,4 +1,4 @@
-// G17, chat and friends, voice and talk: the chat panel from the HUD, then the rules it rests on (friends and their
+// Chat and friends, voice and talk: the chat panel from the HUD, then the rules it rests on (friends and their
 // colours, the list's limits, the voice toggle and the talk button in an online room, friends on the minimap).
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// G7-G10 combat: punch, melee, guns, damage and death, through the level as the example builds it. The other player is
+// Combat: punch, melee, guns, damage and death, through the level as the example builds it. The other player is
 // the host of a room this client joins: the test plays the host's part (its hello, its inventory and its Player copy,
 // instantiated as player 1's), so hits on that copy go out as DamageMan's hits for player 1 ("hit player id 1").
 using System.Linq;

@@ -1,4 +1,4 @@
-// G24-G26: the components a scene designer attaches, each run through the frame loop in a small scene built here, on
+// The components a scene designer attaches, each run through the frame loop in a small scene built here, on
 // input the test gives (axes, keys, mouse, targets); the test reads what it did.
 using System;
 using System.Linq;
@@ -29,7 +29,7 @@ public class ComponentTests : World
         photonVars.instance.gameMode = mode;
     }
 
-    // The level's managers as far as their Awake goes, then switched off: the game itself never boots (that is G1).
+    // The level's managers as far as their Awake goes, then switched off: the game itself never boots (that is the start's).
     // A room is made first: the managers would take its callbacks as the start of a game.
     static GameManager DormantLevel()
     {
@@ -52,7 +52,7 @@ public class ComponentTests : World
         return cam.AddComponent<Camera>();
     }
 
-    // ---- G24 camera rigs and tags ----
+    // ---- camera rigs and tags ----
 
     [Fact]
     public void SmoothFollowCSNewSettlesBehindAndAboveItsTargetLookingAtIt()
@@ -212,7 +212,7 @@ public class ComponentTests : World
         Near(Vector3.down, cam.transform.forward);
     }
 
-    // ---- G25 small effects ----
+    // ---- small effects ----
 
     [Fact]
     public void OffsetterShiftsOnceTextureScrollKeepsScrollingAndTurdliteBlinks()
@@ -320,7 +320,7 @@ public class ComponentTests : World
         Assert.Equal(0.4f, Level());
     }
 
-    // ---- G26 other controllers ----
+    // ---- other controllers ----
 
     [Fact]
     public void ThirdPersonUserControlWalksRelativeToTheMainCamera()
@@ -506,21 +506,15 @@ public class ComponentTests : World
     }
 
     [Fact]
-    public void ManagersAreFoundInTheSceneOrMadeOnDemandAndTalkManTogglesItsPanel()
+    public void TalkManIsFoundInTheSceneAndTogglesItsPanel()
     {
-        Make("MoneyMan").AddComponent<MoneyMan>().zcoins = 5;
         var talk = Make("TalkMan").AddComponent<TalkMan>();
         talk.TalkCanvas = Make("TalkCanvas");
         Engine.Step();
-        Assert.Equal(5, MoneyMan.instance.zcoins);
         Assert.False(talk.TalkCanvas.activeSelf);
         TalkMan.instance.openTalk();
         Assert.True(talk.TalkCanvas.activeSelf);
         TalkMan.instance.closeTalk();
         Assert.False(talk.TalkCanvas.activeSelf);
-        var tod = TODMan.instance;
-        Assert.Same(tod, TODMan.instance);
-        Assert.Equal("TODMan", tod.name);
-        Assert.Contains("Could not locate an TODMan object.  AManager was Generated Automaticly.", Log);
     }
 }

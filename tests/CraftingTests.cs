@@ -1,4 +1,4 @@
-// G13 gathering, G14 crafting, G15 placing: each job through the example's level, then the rules they rest on (tool,
+// Gathering, crafting, placing: each job through the example's level, then the rules they rest on (tool,
 // reach, what stops gathering or a craft, the ability areas, where an item can be placed).
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// G11 zombies and G12 wildlife through the level as the example builds it (the zombie zone north-east of the spawn,
+// Zombies and wildlife through the level as the example builds it (the zombie zone north-east of the spawn,
 // the wildlife area south-west), then the rules they rest on: sight and range, speed by day and night, losing the
 // target, the kill's coin, death and waking by the time of day, the animals' caps and the stag's meat. The player is
 // put where a walk would bring him; the world's items are cleared first (they play no part here and slow the physics).

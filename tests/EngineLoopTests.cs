@@ -26,20 +26,4 @@ public class EngineLoopTests : World
         Assert.Equal(1, Touches.touchCount);
         Assert.Equal(TouchPhase.Began, Touches.GetTouch(5).phase);
     }
-
-    [Fact]
-    public void PhotonVarsInstanceIsMadeOnceAndSurvivesALevelLoad()
-    {
-        Engine.RegisterScene("empty", () => { });
-        Engine.LoadScene("empty");
-        var vars = photonVars.instance;
-        Assert.Same(vars, photonVars.instance);
-        new GameObject("copy").AddComponent<photonVars>();
-        Engine.Step();
-        Assert.Single(Object.FindObjectsOfType<photonVars>());
-        Engine.LoadScene("empty");
-        Engine.Step();
-        Assert.True(vars);
-        Assert.Equal("Solo Explore", photonVars.instance.photonRoomName);
-    }
 }

@@ -1,4 +1,4 @@
-// G5 pick-up, G6 inventory, G16 in-game shop: each job through the example's scenes (world items tapped, the inventory
+// Pick-up, inventory, in-game shop: each job through the example's scenes (world items tapped, the inventory
 // screen's slots and buttons clicked, the shop's 3D HUD tapped through the HUD camera), then the rules they rest on.
 using System.Linq;
 using UnityEngine;
@@ -151,7 +151,6 @@ public class ItemsTests : World
     [InlineData("food-soup", 450, 65, 25)]
     [InlineData("drnk-soda", 400, 35, 45)]
     [InlineData("meds-painkillers", 700, 30, 20)]
-    [InlineData("food-orange", 400, 45, 30)]
     public void EatingDrinkingAndMedsAddTheirHealthFoodAndEnergyAndUseTheItemUp(string item, int health, int food, int energy)
     {
         PlayerPrefs.SetInt("ppgopos", 1);

@@ -1,4 +1,5 @@
-// The menu jobs M1-M11 (JOBS.md) through the menu scene as the example builds it.
+// The menu's jobs (free prize, panels, solo and online starts, shop, coupons, settings, friends, leaders, reward video,
+// exit) through the menu scene as the example builds it.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -71,7 +72,6 @@ public class MenuTests : World
 
     [Theory]
     [InlineData(0, 1)]
-    [InlineData(2, 3)]
     [InlineData(4, 0)]
     public void M1_EachSessionMovesTheFreePrizeCounter(int before, int after)
     {

@@ -1,4 +1,4 @@
-// G2, the multiplayer start on the Photon stand-in, and G23, the paths between players. One client runs: what it sends
+// The multiplayer start on the Photon stand-in, and the paths between players. One client runs: what it sends
 // others is read from PhotonServer.Sent; what others send it is delivered by calling the receiving [PunRPC] method as
 // their message would arrive; other players' copies are the Player prefab instantiated under their view ids.
 using System.Linq;

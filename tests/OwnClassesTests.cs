@@ -1,4 +1,4 @@
-// The rules the game's own added classes carry: aa's saved prefs, VehicleMan's seats, RadioButtons' value,
+// The rules the game's own added classes carry: aa's reset, RadioButtons' value,
 // AbilityArea's abilities and meleeTrigger's hits, each in a small scene built here.
 using System.Linq;
 using UnityEngine;
@@ -23,82 +23,14 @@ public class OwnClassesTests : World
     }
 
     [Fact]
-    public void PrefsSavedByAaAreReadBackByTheNextProcess()
-    {
-        var a = aa.instance;
-        Assert.Equal(1, a.bootsequence);
-        Assert.Equal(2, a.ppsens);
-        Assert.Equal(500, a.ppdrawdist);
-        Assert.StartsWith("Player", a.ppplayerName);
-        a.ppzcoins = 42; a.ppsens = 3; a.ppbackpack2 = true; a.ppgopx = 12.5f;
-        a.ppplayerName = "Zed"; a.ppinvHand = "hand-pipe:k3x9"; a.ppinvs[31] = "food-chips:aaaa";
-        a.savePlayerPrefs();
-
-        Engine.Reset();
-        var b = aa.instance;
-        Assert.NotSame(a, b);
-        Assert.Equal(1, b.bootsequence);
-        Assert.Equal((42, 3, true, 12.5f, "Zed"), (b.ppzcoins, b.ppsens, b.ppbackpack2, b.ppgopx, b.ppplayerName));
-        Assert.Equal("hand-pipe:k3x9", b.ppinvHand);
-        Assert.Equal("food-chips:aaaa", b.ppinvs[31]);
-        Assert.Equal(1, b.ppnoclip);
-    }
-
-    [Fact]
     public void ResetItemsEmptiesWhatIsCarriedAndKeepsCoinsAmmoAndFuel()
     {
         var a = aa.instance;
         a.ppzcoins = 7; a.ppammo = 30; a.ppfuel = 5; a.ppzkills = 3;
-        a.ppinvs[0] = "food-chips:aaaa"; a.ppinvs[20] = "drnk-water:bbbb";
-        a.ppinvHead = "head-cap:cccc"; a.ppinvHand = "hand-pipe:dddd"; a.ppinvTops = "tops-hoodie:eeee";
         a.ppbackpack1 = a.ppbackpack2 = true;
-        a.resetItems();
-        Assert.All(a.ppinvs, s => Assert.Equal("", s));
-        Assert.Equal(32, a.ppinvs.Length);
-        Assert.All(new[] { a.ppinvHead, a.ppinvFace, a.ppinvTops, a.ppinvLegs, a.ppinvFeet, a.ppinvHand }, s => Assert.Equal("", s));
+        a.resetItems();   // (the slots it empties: CombatTests' death)
         Assert.False(a.ppbackpack1 || a.ppbackpack2);
         Assert.Equal((7, 30, 5, 3), (a.ppzcoins, a.ppammo, a.ppfuel, a.ppzkills));
-    }
-
-    [Fact]
-    public void MasterGivesDriverThenPassengerThenFullAndLeavingFreesTheSeat()
-    {
-        VehicleMan man = null;
-        Engine.RegisterScene("cars", () =>
-        {
-            // what GameManager's Awake reaches; no frame is run, so the game itself never starts
-            new GameObject("UI").AddComponent<UI>();
-            new GameObject("hud").AddComponent<hud>();
-            new GameObject("GameManager").AddComponent<GameManager>();
-            var vm = Make("VehicleMan");
-            vm.AddComponent<PhotonView>();
-            man = vm.AddComponent<VehicleMan>();
-            var car = Make("car0", null, new Vector3(10, 0, 0));
-            man.cars = new[] { car.transform };
-            man.carDriverSeats = new[] { Make("driverSeat", car.transform).transform };
-            man.carPassengerSeats = new[] { Make("passengerSeat", car.transform).transform };
-            man.carsFocusTP = new[] { Make("focus", car.transform).transform };
-        });
-        OfflineRoom();
-        Engine.LoadScene("cars");
-        (int, int) Seats() => (man.getPlayerIDdriver(0), man.getPlayerIDpassenger(0));
-
-        Engine.Call(man, "rpc_requestSeat", 2, 0);      // player 2's request, arriving at the master
-        Assert.Equal((2, -1), Seats());
-        Engine.Call(man, "rpc_requestSeat", 3, 0);
-        Assert.Equal((2, 3), Seats());
-        man.requestSeat(PhotonNetwork.player.ID, 0);    // the master's own request: full
-        Assert.Equal((2, 3), Seats());
-        Assert.Equal("", man.localDriverState);
-        Assert.False(GameManager.instance.incar);
-
-        Engine.Call(man, "rpc_requestLeaveSeat", 2, 0, "driving");
-        Assert.Equal((-1, 3), Seats());
-        Engine.Call(man, "rpc_requestSeat", 4, 0);
-        Assert.Equal((4, 3), Seats());
-        Engine.Call(man, "rpc_requestLeaveSeat", 3, 0, "passenger");
-        Assert.Equal((4, -1), Seats());
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// G3 moving, G4 survival, G19 pause, exit and return, G22 the HUD: each job through the example's scenes (a solo game
+// Moving, survival, pause, exit and return, the HUD: each job through the example's scenes (a solo game
 // started from the menu, commands typed), then the rules they rest on.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// G1, the solo start of the game level: the start itself through the example's scenes, then the rules it rests on
+// The solo start of the game level: the start itself through the example's scenes, then the rules it rests on
 // (saved progress restored or a fresh start, the settings applied).
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// G18, vehicles: walk to a car and drive it (fuel, headlights, car cameras, getting out), then the seat rules as the
+// Vehicles: walk to a car and drive it (fuel, headlights, car cameras, getting out), then the seat rules as the
 // master decides them with another player's request, and a death in a car.
 using System.Linq;
 using UnityEngine;

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,9 +19,12 @@ public abstract class World : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "tests-prefs-" + Guid.NewGuid() + ".json"));
         Environment.SetEnvironmentVariable("WEB_HOST", null);
         Engine.Reset();
-        // the game's registries, which the objects' OnDestroy would empty
+        // the game's registries and static state, which the objects' OnDestroy would empty (Engine.Reset runs none)
         Zombie.AllZombiesById.Clear(); ZombieAreaManager.AllZonesById.Clear();
         Wildlife.AllAnimalsById.Clear(); WildlifeManager.AllWildlifeManagersById.Clear();
+        CraftTree.Definitions.Clear(); CraftTree.WorldResources.Clear(); UI_CraftableItem.Selected = null;
+        foreach (var (type, name) in new[] { (typeof(UI_CraftableItem), "OnSelectionChange"), (typeof(CraftWorldResource), "ReceiveItems") })
+            type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         UnityEngine.Random.InitState(7);   // the same world each run: spawn points, items, zombies' choices
         Application.logMessageReceived += Keep;
     }

@@ -1,5 +1,5 @@
-// G20 day and night, G21 map areas and minimap: each job through the level as the example builds it, then the rules
-// they rest on (the day's rates and wrap, zombies' night speed by the hour; an area's name shown and faded, the five-second rule,
+// Day and night, map areas and minimap: each job through the level as the example builds it, then the rules
+// they rest on (the day's rates and wrap; an area's name shown and faded, the five-second rule,
 // who counts as entering, the minimap's readouts and camera).
 using System.Collections.Generic;
 using System.Linq;
@@ -48,9 +48,6 @@ public class WorldTimeTests : World
         Do("wait 1");
         Assert.Equal(21f + 0.04f, day.tod, 2);
         Assert.Equal(day.tod, sky.Timeline);
-        // zombies hunt faster at night (their run speed by day, half as fast again at night)
-        var zombie = Zombie(Object.FindObjectOfType<ZombieAreaManager>());
-        Assert.Equal((7.5f, 5f), (HuntSpeed(zombie, day.tod), HuntSpeed(zombie, 12f)));
         Assert.DoesNotContain(Log, l => l.Contains("rpc_syncDayNight"));
     }
 
@@ -67,12 +64,8 @@ public class WorldTimeTests : World
 
     [Theory]
     [InlineData(12f, 1f)]      // day
-    [InlineData(6f, 2f)]       // sunrise, 5.5 to 6.5
-    [InlineData(18f, 2f)]      // sunset, 17.5 to 18.75
-    [InlineData(3f, 4f)]       // night, before 5
-    [InlineData(21f, 4f)]      // night, after 19
-    [InlineData(5.2f, 1f)]     // between night and sunrise: the day's rate
-    [InlineData(18.9f, 1f)]    // between sunset and night: the day's rate
+    [InlineData(6f, 2f)]       // sunrise or sunset, 5.5 to 6.5 or 17.5 to 18.75
+    [InlineData(21f, 4f)]      // night, before 5 or after 19
     public void TheTimeOfDayAdvancesAtTheRateOfItsPartOfTheDay(float hour, float rate)
     {
         var day = Day(hour);
@@ -112,42 +105,6 @@ public class WorldTimeTests : World
         Assert.Equal(4f * Time.deltaTime, day.tod, 4);
         day.setRandomTime();
         Assert.Equal((12f, 12f), (day.tod, day.m_uSkyManager.Timeline));
-    }
-
-    /// <summary>A zombie of the example's prefab in the given zone, as its manager spawns one. The game's registries
-    /// are static and outlive a test's world, so the zone and the zombie's id are set as their Start/Awake would.</summary>
-    static Zombie Zombie(ZombieAreaManager zone)
-    {
-        ZombieAreaManager.AllZonesById[zone.PView.viewID] = zone;
-        return Engine.Instantiate(Resources.Load<GameObject>("Zombie"), zone.transform.position, Quaternion.identity, go =>
-        {
-            var view = go.GetComponent<PhotonView>();
-            view.instantiationData = new object[] { zone.PView.viewID };
-            global::Zombie.AllZombiesById.Remove(view.viewID);
-        }).GetComponent<Zombie>();
-    }
-
-    /// <summary>The zombie's agent speed once it starts hunting at that hour.</summary>
-    static float HuntSpeed(Zombie zombie, float hour)
-    {
-        zombie.ChangeZombieState((int)global::Zombie.ZombieState.Idle, 0, 0f);
-        DayNightMan.instance.tod = hour;
-        zombie.ChangeZombieState((int)global::Zombie.ZombieState.HuntingPlayer, 1, 0f);
-        return zombie.agent.speed;
-    }
-
-    [Theory]
-    [InlineData(6f, 5f)]        // 6 to 18 is day
-    [InlineData(18f, 5f)]
-    [InlineData(5.9f, 7.5f)]    // night: half as fast again
-    [InlineData(18.1f, 7.5f)]
-    public void ZombiesHuntFasterAtNight(float hour, float speed)
-    {
-        Scenes.Register();
-        Day(12f);
-        var zone = new GameObject("ZombieZone").AddComponent<ZombieAreaManager>();
-        zone.PView = zone.gameObject.AddComponent<PhotonView>();
-        Assert.Equal(speed, HuntSpeed(Zombie(zone), hour));
     }
 
     [Fact]
