@@ -14,7 +14,6 @@ namespace UnityEngine
         const string HostVariable = "WEB_HOST";
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(5) };
 
-        volatile bool done;
         byte[] body = new byte[0];
         string failure;
 
@@ -43,12 +42,11 @@ namespace UnityEngine
         {
             body = bytes ?? new byte[0];
             failure = error;
-            done = true;
         }
 
         /// <summary>null on success; the reason on failure or an HTTP error status ("404 Not Found").</summary>
-        public string error => done ? failure : null;
-        public string text => done ? Encoding.UTF8.GetString(body) : "";
+        public string error => failure;
+        public string text => Encoding.UTF8.GetString(body);
 
         /// <summary>Form-url-encoding, spaces as '+'.</summary>
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
