@@ -111,7 +111,7 @@ public class DayNightMan : Photon.MonoBehaviour
 			// NIGHT 
 			chour = Random.Range(19f,24f);
 		}
-		else if (chance > 90) {
+		else if (chance > 80) {
 			// NIGHT 
 			chour = Random.Range(0f,5f);
 		}

@@ -402,7 +402,6 @@ public class GameManager : MonoBehaviour {
 			OnGotInventory();
 		} else {
 			yield return new WaitForSeconds(1f);
-			waitforinv++;
 			StartCoroutine("waitForInventory");
 		}
 	}
@@ -773,6 +772,8 @@ public class GameManager : MonoBehaviour {
 	void OnPhotonRandomJoinFailed() {
 		if (PhotonNetwork.countOfRooms == 0) {
 			joinOrCreateRoom();
+		} else {
+			noStart();
 		}
 	}
 
@@ -864,6 +865,7 @@ public class GameManager : MonoBehaviour {
 		} else {
 			StopCoroutine("connectToPhoton");
 			StopAllCoroutines();
+			PhotonNetwork.Disconnect();
 		}
 	}
 
@@ -1593,12 +1595,12 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void die(string killerType, int killerID) {
-		StartCoroutine("DelayedAdvertShow");
 		hideSteeringLeft();
 		hideSteeringRight();
 		if (state == "dead") {
 			return;
 		}
+		StartCoroutine("DelayedAdvertShow");
 		if (incar) getInOutCar();
 		aa.instance.resetItems();
 		aa.instance.ppgopos = 0;
@@ -1731,7 +1733,7 @@ public class GameManager : MonoBehaviour {
 			player.transform.position = VehicleMan.instance.getOutPositionPassenger(currentCarNumber);
 		}
 		Quaternion exitRotation = Quaternion.identity;
-		exitRotation.y = VehicleMan.instance.cars[currentCarNumber].transform.rotation.y;
+		exitRotation = Quaternion.Euler(0f, VehicleMan.instance.cars[currentCarNumber].transform.eulerAngles.y, 0f);
 		player.transform.rotation = exitRotation;
 		switchCamera("thirdperson");
 		if (currentDriveState == "driving") {
@@ -1782,7 +1784,7 @@ public class GameManager : MonoBehaviour {
 				remoteplayer.transform.position = VehicleMan.instance.getOutPositionPassenger(carNumber);
 			}
 			Quaternion exitRotation = Quaternion.identity;
-			exitRotation.y = VehicleMan.instance.cars[carNumber].transform.rotation.y;
+			exitRotation = Quaternion.Euler(0f, VehicleMan.instance.cars[carNumber].transform.eulerAngles.y, 0f);
 			remoteplayer.transform.rotation = exitRotation;
 			remoteplayer.GetComponent<NetworkPlayerMove>().remoteCollider.SetActive(true);
 		}

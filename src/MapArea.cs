@@ -17,10 +17,9 @@ public class MapArea : MonoBehaviour
 
     IEnumerator Startup()
     {
-        if (PlayerManager.instance.player == null)
+        while (PlayerManager.instance.player == null)
         {
-            // If we are repacatetley not getting a local player somewhere in this script,
-            // we will need to adjust this time to run after the player is spawned.
+            // Check again every two seconds until the local player is spawned.
             yield return new WaitForSeconds(2f);
         }
 
@@ -57,6 +56,7 @@ public class MapArea : MonoBehaviour
     {
         if (isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform)
         {
+            entryTime = Time.time;
             if (Time.time - lastShowLocationTime > 5f)
             {
                 UIText.color = new Color(UIText.color.r, UIText.color.g, UIText.color.b, 1f);
@@ -69,7 +69,6 @@ public class MapArea : MonoBehaviour
                 }
     
                 StartCoroutine("FadeOutText");
-                entryTime = Time.time;
 
                 DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordEvent(new DeltaDNA.GameEvent("mapAreaEnter")
                     .AddParam("areaName", Name));
@@ -81,8 +80,8 @@ public class MapArea : MonoBehaviour
     {
         if (isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform)
         {
-            // Get rid of text on trigger exit
-            if (Minimap.Instance != null)
+            // Get rid of text on trigger exit, unless another area's name has replaced it
+            if (Minimap.Instance != null && Minimap.Instance.locationText.text == Name)
             {
                 Minimap.Instance.locationText.text = string.Empty;
                 Minimap.Instance.locationText.text = string.Empty;

@@ -371,10 +371,10 @@ public class SoundManager : MonoBehaviour {
 		audioSource.Play ();
 
 		if (!loop) {
-			// The delay is the clip length in seconds, e.g. a 2 s clip removes its object 2 s
-			// after starting; looping sounds are never removed here, so their TempAudio child
-			// keeps blocking further sounds on the same parent.
-			Destroy (gameObject, audioSource.clip != null ? audioSource.clip.length : 0f);
+			// The delay is the clip's play time at its pitch, e.g. a 2 s clip at pitch 0.8 removes its
+			// object 2.5 s after starting; looping sounds are never removed here, so their TempAudio
+			// child keeps blocking further sounds on the same parent.
+			Destroy (gameObject, audioSource.clip != null ? audioSource.clip.length / newpitch : 0f);
 		}
 	}
 }

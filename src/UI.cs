@@ -157,7 +157,6 @@ public class UI : MonoBehaviour
 		// Only a popup with DismissOnScreenPress set closes when the background is pressed.
 		if(Instance.ActivePopup != null && Instance.ActivePopup.DismissOnScreenPress)
 		{
-			ActivePopup.NotifyClosing();
 			Instance.ClosePopup();
 		}
 	}

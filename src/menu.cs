@@ -730,7 +730,7 @@ public class menu : Photon.MonoBehaviour {
 					arooms [rcount, 5] = (string)rp ["sv"]; //sv server
 					arooms [rcount, 6] = (string)rp ["pv"]; //pvp = 1 if pvp off
 					arooms [rcount, 7] = (string)rp ["ps"]; //password
-					arooms [rcount, 8] = (string)rp ["mp"]; //start date time as string
+					arooms [rcount, 8] = (string)rp ["sd"]; //start date time as string
 					if (rp.ContainsKey ("cc")) {
 						arooms [rcount, 9] = (string)rp ["cc"]; //countrycode
 					} else {
@@ -1170,7 +1170,7 @@ public class menu : Photon.MonoBehaviour {
 	//--------END COUPON-----
 
 	private string getHint(){
-		int randomno = UnityEngine.Random.Range (1, 20);
+		int randomno = UnityEngine.Random.Range (1, 22);
 		switch (randomno) {
 		case 1:
 			return "Hint: Get comfortable with the controls and check your settings in the menu.";
@@ -1410,7 +1410,7 @@ public class menu : Photon.MonoBehaviour {
 
 	private int haveBackPackItems(){
 		int retacount = 0;
-		for(int n = 0; n < 16; n++){
+		for(int n = 0; n < aa.instance.ppinvs.Length; n++){
 			if (aa.instance.ppinvs [n] != string.Empty) {
 				retacount++;
 			}
@@ -1638,7 +1638,8 @@ public class menu : Photon.MonoBehaviour {
 	}
 
 	private bool validCreateGame(){
-		int roomcount = int.Parse (txtroom_mp.GetComponent<InputField>().text.Trim ());
+		int roomcount;
+		int.TryParse (txtroom_mp.GetComponent<InputField>().text.Trim (), out roomcount);
 		if (roomcount < 2) {
 			txtroom_mp.GetComponent<InputField>().text = "2";
 		} else if (roomcount > 16) {

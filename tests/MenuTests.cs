@@ -138,6 +138,7 @@ public class MenuTests : World
     [InlineData("1", "2")]
     [InlineData("9", "9")]
     [InlineData("40", "16")]
+    [InlineData("", "2")]
     public void M4_MaxPlayersAreClampedAndAPublicGameNeedsNoPassword(string typed, string kept)
     {
         Start("click btnMenuMulti", "click btnPrivate");

@@ -71,6 +71,9 @@ public class MultiplayerTests : World
         Assert.Equal((1, 101), (master.masterID, master.PView.group));
         Assert.Contains(PhotonServer.Sent, s => s.method == "rpc_sendping" && (PhotonTargets)s.target == PhotonTargets.All);
         Assert.StartsWith("got ping from master at ", master.guimsg.text);
+
+        foreach (var c in new[] { "wait 2", "click BtnMenu", "click BtnExit", "wait 0.1" }) Do(c);   // the exit leaves the server, then quits through the ad
+        Assert.True(Application.isQuitting);
     }
 
     [Fact]
@@ -138,13 +141,15 @@ public class MultiplayerTests : World
         if (!roomThere) Assert.Matches("^Game-[A-Za-z0-9]{4}$", room.name);
     }
 
-    [Fact]
-    public void AFailedJoinReturnsToTheMenu()
+    [Theory]
+    [InlineData("join game", "Full House")]
+    [InlineData("join random", "")]   // rooms there, but every one full
+    public void AFailedJoinReturnsToTheMenu(string intent, string room)
     {
         PhotonServer.AddRoom("Full House", 4, 4);
-        StartMulti("join game", "Full House");
+        StartMulti(intent, room);
         Assert.Equal("testmenu", Engine.CurrentScene);
-        Assert.Contains("Join Room Failed (32765) : Game full", Log);
+        if (room != "") Assert.Contains("Join Room Failed (32765) : Game full", Log);
         Assert.False(PhotonNetwork.connected && PhotonNetwork.inRoom);
     }
 

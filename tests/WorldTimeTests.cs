@@ -162,7 +162,7 @@ public class WorldTimeTests : World
         Engine.Run(0.7f);
         Assert.False(text.gameObject.activeSelf || underline.gameObject.activeSelf);
 
-        // out and back in 3 s after the name showed: not shown, no enter; the next leave still counts from the first entry
+        // out and back in 3 s after the name showed: not shown, no enter; the next leave counts from the re-entry
         Move(20f);
         Move(0f);
         Move(20f);
@@ -170,7 +170,7 @@ public class WorldTimeTests : World
         var events = AreaEvents();
         Assert.Equal(new[] { "mapAreaEnter Lake", "mapAreaLeave Lake", "mapAreaLeave Lake" }, events.Select(Event));
         Assert.InRange(Duration(events[1]), 3f, 3.2f);
-        Assert.InRange(Duration(events[2]) - Duration(events[1]), 0.09f, 0.11f);
+        Assert.InRange(Duration(events[2]), 0.02f, 0.06f);
         Engine.Run(2f);
         Move(0f);
         Assert.Equal(new[] { "mapAreaEnter", "mapAreaLeave", "mapAreaLeave", "mapAreaEnter" }, AreaEvents().Select(e => e.Name));
@@ -203,6 +203,10 @@ public class WorldTimeTests : World
         car.transform.position = new Vector3(5f, 1f, -30f);
         Do("wait 0.1");
         Assert.Equal(new[] { "mapAreaEnter Survivor Camp", "mapAreaLeave Old Farm", "mapAreaEnter Old Farm" }, AreaEvents().Select(Event));
+        Do("wait 5");
+        car.transform.position = new Vector3(5f, 1f, 5f);   // from the farm into the camp in one step: the camp's entry comes first
+        Do("wait 0.1");
+        Assert.Equal("Survivor Camp", Minimap.Instance.locationText.text);
 
         // the player far out: no area (its location cleared), coordinates in hundreds cut towards zero, the camera above
         player.transform.position = new Vector3(250f, 1f, -130f);
