@@ -10,7 +10,7 @@ public class NetworkObject : Photon.MonoBehaviour
 	private float syncDelay = 0f;
 	private float syncTime = 0f;
 	private float lastSyncTime = 0f;
-    private float deadTime;
+    private float deadTime = 5f;
     private float deadTimeCount = 0f;
     public GameObject model; //this is the child object that has the mesh renderer on it so we can color it.
 	
@@ -103,7 +103,7 @@ public class NetworkObject : Photon.MonoBehaviour
                         // color randomization here.
                         if (Random.Range(0, 100) > 98)
                         {
-                            intColor = Random.Range(1, 4);
+                            intColor = Random.Range(1, 5);
                             setColor();
                         }
 

@@ -455,7 +455,7 @@ public class ComponentTests : World
     }
 
     [Fact]
-    public void NetworkObjectTurnsOnTheMasterTakesSyncedPosesAndLeavesDeathAtOnce()
+    public void NetworkObjectTurnsOnTheMasterTakesSyncedPosesAndSinksFiveSecondsWhenDead()
     {
         OfflineRoom("MultiPlayer");
         var gm = DormantLevel();
@@ -475,8 +475,10 @@ public class ComponentTests : World
         net.photonView.RPC("rpc_syncState", PhotonTargets.All, new Vector3(3, 0, 4), Quaternion.Euler(0, 45, 0), 3);
         Assert.Equal((new Vector3(3, 0, 4), Color.blue), (crate.transform.position, model.material.color));
         net.setState("dead");
-        Engine.Step();
-        Assert.Equal("reactivating", net.state);                     // deadTime is never set: 0 s
+        Engine.Run(4.9f);
+        Assert.Equal(("dead", 45f + 2 * 4.9f), (net.state, Mathf.Round(crate.transform.eulerAngles.y * 10) / 10));   // turning slowly
+        Engine.Run(0.2f);
+        Assert.Equal("reactivating", net.state);
     }
 
     [Fact]
