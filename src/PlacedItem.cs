@@ -2,7 +2,7 @@
  * Sets up each networked placed item on every client from its instantiation data. It builds the
  * inventory prefab as a child, raises the timer canvas above it and attaches any effect that
  * PlaceItem lists for the prop. Each frame the slider shows the seconds left, and only the owning
- * client destroys the item over the network once its lifetime has passed.
+ * client destroys the item over the network once its lifetime, if it has one, has passed.
  */
 using System.Collections;
 using UnityEngine;
@@ -83,8 +83,8 @@ public class PlacedItem : MonoBehaviour
         if (PView.isMine)
         {
             // Only the owner destroys the item, because PhotonNetwork.Destroy removes it for every
-            // client.
-            if (PhotonNetwork.time > startTime + Lifetime)
+            // client; an item with no lifetime stays.
+            if (Lifetime > 0 && PhotonNetwork.time > startTime + Lifetime)
             {
                 // Destroy this placed item
                 PhotonNetwork.Destroy(gameObject);

@@ -193,4 +193,16 @@ public class CraftingTests : World
         // its end inside the camp is no leave of the camp
         Assert.DoesNotContain(DeltaDNA.DDNA.Instance.events, e => e.Name == "mapAreaLeave");
     }
+
+    [Fact]
+    public void APlacedStoneHasNoLifetimeAndStays()
+    {
+        Play("reso-stone:ab12");
+        Do("axis LookUpDown -1");
+        Do("wait 0.5");
+        Do("axis LookUpDown 0");
+        Do("click BtnFire_placeItem");
+        Do("wait 1");
+        Assert.False(GameObject.Find("PlacedItem(Clone)").GetComponent<PlacedItem>().Canvas.activeSelf);   // no timer
+    }
 }
