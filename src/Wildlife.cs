@@ -102,9 +102,9 @@ public class Wildlife : MonoBehaviour {
 	#region Damage/Death
 	[PunRPC]
 	public void RegisterHit(int damage) {
-		if (!PView.isMine) return;
+		if (!PView.isMine || CurrentState == MentalState.Dying) return;
 		currentHealth -= damage;
-		if (currentHealth < 0) {
+		if (currentHealth <= 0) {
 			PView.RPC("Die", PhotonTargets.All);
 		}
 	}
@@ -183,7 +183,7 @@ public class Wildlife : MonoBehaviour {
 		if (!Controller.isGrounded) {
 			fallVelocity += Time.deltaTime * -9.8f;
 			if (fallVelocity <= -10.0f) {
-				fallVelocity = 10.0f;
+				fallVelocity = -10.0f;
 			}
 		}
 		else {
@@ -222,7 +222,8 @@ public class Wildlife : MonoBehaviour {
 
 		Vector3 curPos = transform.position;
 		if (curPos.y < -100) {
-			PhotonNetwork.Destroy(this.gameObject);
+			if (PView.isMine)
+				PhotonNetwork.Destroy(this.gameObject);
 			Debug.LogError("Animal " + name + " fell through ground");
 		}
 		else {
@@ -249,7 +250,8 @@ public class Wildlife : MonoBehaviour {
 			if (CurrentState == MentalState.Fleeing) {
 
 				WildlifeManager zone = transform.parent.GetComponent<WildlifeManager>();
-				PView.RPC("SetMovementTarget", PhotonTargets.All, zone.GetPointWithin(transform.position, 30.0f, 150.0f));
+				if (PView.isMine)
+					PView.RPC("SetMovementTarget", PhotonTargets.All, zone.GetPointWithin(transform.position, 30.0f, 150.0f));
 			}
 			else if (CurrentState == MentalState.Nervous) {
 				Anim.CrossFade("Nervous", 0.2f);

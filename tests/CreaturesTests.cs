@@ -197,8 +197,28 @@ public class CreaturesTests : World
         Assert.NotEqual(Wildlife.MentalState.Dying, stag.CurrentState);
         stag.PView.RPC("RegisterHit", PhotonTargets.MasterClient, 150);
         Assert.Equal(Wildlife.MentalState.Dying, stag.CurrentState);
+        stag.PView.RPC("RegisterHit", PhotonTargets.MasterClient, 150);   // a dying stag dies once
         Do("wait 6.5");
         Assert.Equal(4, Meat);
         Assert.Equal((3, 2), (Count(Wildlife.AnimalType.Rabbit), Count(Wildlife.AnimalType.Stag)));
+    }
+
+    [Fact]
+    public void OnAJoinedClientAFleeingAnimalAtItsTargetLeavesTheNextToTheMaster()
+    {
+        Scenes.Room("Dawn", 1, "16", "0", "", "0", "US");
+        Boot();
+        Do("wait 0.1");
+        Do("click btnMenuMulti");
+        Do("click btnMenuActiveGames");
+        Do("click btnActiveGame(Clone)");
+        Do("wait 0.5");
+        var zone = Area.GetComponent<PhotonView>().viewID;
+        var rabbit = Engine.Instantiate((GameObject)Resources.Load("Rabbit"), Area.transform.position, Quaternion.identity, c =>
+            { var v = c.GetComponent<PhotonView>(); v.viewID = 990; v.instantiationData = new object[] { zone }; }).GetComponent<Wildlife>();   // the master's
+        Do("wait 0.1");
+        Engine.Call(rabbit, "ChangeAnimalState", (int)Wildlife.MentalState.Fleeing);
+        Engine.Call(rabbit, "SetMovementTarget", null);
+        Assert.DoesNotContain(PhotonServer.Sent, s => s.method == "SetMovementTarget");
     }
 }
