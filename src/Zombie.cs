@@ -330,7 +330,7 @@ public class Zombie : MonoBehaviour
                 }
                 PView.RPC("ChangeZombieState", PhotonTargets.All, (int)ZombieState.Dead, 0, timeOfDayWakeup);
             }
-            else if(this.currentState == ZombieState.Dead && DayNightMan.instance.tod > timeOfDayWakeup && PhotonNetwork.isMasterClient)
+            else if(this.currentState == ZombieState.Dead && DayNightMan.instance.tod > timeOfDayWakeup && DayNightMan.instance.tod < timeOfDayWakeup + 12 && PhotonNetwork.isMasterClient)
             {
                 PView.RPC("ChangeZombieState", PhotonTargets.All, (int)ZombieState.Idle, 0, Random.Range(2f, 5f));
             }

@@ -121,6 +121,7 @@ public class CreaturesTests : World
     [Theory]
     [InlineData(12f, 13f, 15f)]     // by day it wakes 1 to 3 hours later
     [InlineData(22f, 22.25f, 22.75f)]   // at night a quarter to three quarters of an hour later
+    [InlineData(23.8f, 0.25f, 0.75f)]   // past midnight
     public void AKilledZombiePaysOneCoinLiesDeadAndWakesByTheTimeOfDay(float tod, float earliest, float latest)
     {
         StartSoloWithoutItems();
