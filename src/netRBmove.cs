@@ -59,7 +59,7 @@ public class netRBmove : MonoBehaviour {
 		}
 
 
-		rb.AddForce( -Vector3.up * 3000.0f * Time.fixedDeltaTime, ForceMode.VelocityChange);
+		rb.AddForce( -Vector3.up * 3000.0f * Time.fixedDeltaTime);
 
 		lfw.Rotate( rb.velocity.magnitude*50.0f,0.0f,0.0f);
 		rfw.Rotate( rb.velocity.magnitude*50.0f,0.0f,0.0f);

@@ -367,6 +367,7 @@ public class ComponentTests : World
         car.transform.position += Vector3.up * 100;
         Engine.Run(0.05f);
         Assert.Contains("collisionterrain Exit=ground", Log);
+        Assert.InRange(body.velocity.y, -5f, 0f);   // gravity and the push down: 2.8 after two steps, not 60 more a step
         float yaw = car.transform.eulerAngles.y;
         Engine.Run(0.1f);
         Assert.Equal(yaw, car.transform.eulerAngles.y);
