@@ -22,6 +22,13 @@ public class worldCam : MonoBehaviour {
 		}
 	}
 
+	void OnTriggerExit (Collider other)
+	{
+		if(other.tag=="Player"){
+			strafL=strafR=false;
+		}
+	}
+
 	void LateUpdate() {
 		float fwd = -(Input.GetAxis("Vertical"));
 		transform.Translate(fwd*speed*Time.deltaTime*Vector3.forward*2);

@@ -139,6 +139,14 @@ public class ComponentTests : World
         var held = cam.transform.position;
         Engine.Run(0.5f);
         Near(held, cam.transform.position);
+        Input.SetKey("x", false);   // strafing left again, the player leaves, then lets go of z: no more strafing
+        Engine.Step();
+        player.transform.position = new Vector3(500, 0, 0);
+        Engine.Step();
+        Input.SetKey("z", false);
+        held = cam.transform.position;
+        Engine.Run(0.5f);
+        Near(held, cam.transform.position);
     }
 
     [Fact]
