@@ -502,7 +502,7 @@ public class PlayerAnimations : MonoBehaviour
 		
 	public bool isAnimPlaying(string thename)
 	{
-		return anim.IsPlaying(punchLeftAnimation.name);
+		return anim.IsPlaying(thename);
 	}
 	
 	//===============================================================

@@ -102,6 +102,8 @@ public class CombatTests : World
         var move = LocalPlayerMove.Instance;
         Do("wait 0.1");
         Assert.True(move.isPlayingPunchLeft() || move.isPlayingPunchRight());
+        var anims = me.GetComponent<PlayerAnimations>();
+        Assert.Equal((move.isPlayingPunchLeft(), move.isPlayingPunchRight()), (anims.isAnimPlaying("punchLeft"), anims.isAnimPlaying("punchRight")));
         Do("wait 1.1");
         Assert.InRange(energy - PlayerManager.instance.energy, 0.4f, 0.5f);   // the punch, and a second's drain
         Assert.Equal(1, Count("start>>> hit player id 1 =1"));   // one hit though two colliders are in reach
