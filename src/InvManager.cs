@@ -1220,7 +1220,7 @@ public class InvManager : Photon.MonoBehaviour
             {
                 addInventoryItem(currentItem, null, "inventory", -1, noiemPos, newItemrot);
             }
-            if (currentItemType == "hand")
+            if (currentItemType == "hand" || currentItemType == "reso")
                 updatePlayerHandAnimation(string.Empty, string.Empty, string.Empty);
         }
         else
@@ -1237,7 +1237,7 @@ public class InvManager : Photon.MonoBehaviour
         {
             updateRemoteInventory(currentItem, "inventory", -1, noiemPos, newItemrot);
         }
-        if (currentItemType == "hand")
+        if (currentItemType == "hand" || currentItemType == "reso")
             currentHandItem = null;
         savePlayerItems();
     }
@@ -1269,6 +1269,11 @@ public class InvManager : Photon.MonoBehaviour
             case "hand":
                 bbody[5].itemName = string.Empty;
                 imgHand.enabled = false;
+                break;
+            case "reso":
+                bbody[5].itemName = string.Empty;
+                imgHand.enabled = false;
+                PlaceItem.Instance.resourceBeingPlaced = null;
                 break;
         }
 

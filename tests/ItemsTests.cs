@@ -209,6 +209,16 @@ public class ItemsTests : World
     }
 
     [Fact]
+    public void AResourceDroppedFromTheHandIsNoLongerHeldNorPlaceable()
+    {
+        PlayerPrefs.SetString("ppinvHand", "reso-stone:r001");
+        OpenInventory();
+        Do("click btnHand");
+        Do("click dropItemBtn");
+        Assert.Equal(("", "inventory", false), (aa.instance.ppinvHand, Layer(GameObject.Find("reso-stone:r001")), PlaceItem.Instance.gameObject.activeSelf));
+    }
+
+    [Fact]
     public void ShopPrevAndNextStopAtTheGroupsEndsAndEachGroupKeepsItsPlace()
     {
         Start(false);
