@@ -1607,9 +1607,10 @@ public class InvManager : Photon.MonoBehaviour
 
         string itemname = string.Empty;
 
-        for (int x = 1; x < 17; x++)
+        for (int b = 0; b < 3; b++)
+        for (int x = 1; x <= bpack[b].Length; x++)
         {
-            itemname = getBackPackItemAt(BackpackIndex, x);
+            itemname = getBackPackItemAt(b, x);
             if (itemname != string.Empty)
             {
                 dropPosition = player.transform.position;

@@ -187,6 +187,8 @@ public class ItemsTests : World
 
         Do("click BackpackTab2");
         Assert.True(Inv.secondBackpack.activeSelf && !Inv.mainBackpack.activeSelf);
+        Inv.dropAll();   // as a death does: every backpack's items, whichever is shown
+        Assert.Equal("inventory", Layer(GameObject.Find("xtra-bag:b003")));
     }
 
     [Fact]
