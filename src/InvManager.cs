@@ -219,7 +219,7 @@ public class InvManager : Photon.MonoBehaviour
     public GameObject addInventoryItem(string itemName, GameObject itemGO, string itemLayer, int pid, Vector3 pos, Quaternion rot)
     {
         string groupName = getGroup(itemName);
-        string typeName = getGroup(itemName); //gettype
+        string typeName = getType(itemName); //gettype
         var ic = (ItemClass) hitems[itemName];
         if (ic == null)
         {
@@ -441,7 +441,7 @@ public class InvManager : Photon.MonoBehaviour
                     } catch (System.Exception ) {
                         bpack[x][i].itemName = string.Empty;
                         bpack[x][i].itemType = string.Empty;
-                        bpack[x][i].itemType = string.Empty;
+                        bpack[x][i].itemGroup = string.Empty;
                         bpacks[x][i].enabled = false;
                         bpacks[x][i].sprite = null;
                     }
@@ -2143,7 +2143,7 @@ public class InvManager : Photon.MonoBehaviour
         //food-meatsm
         string item = aa.instance.adjustName("food-meatsm");
         Quaternion rot = Quaternion.identity;
-        rot.y = Random.Range(-180f, 180f);
+        rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
         GameObject itemGO = addInventoryItem(item, null, "inventory", 0, pos, rot);
         itemGO.transform.SetParent(transform);
     }
@@ -2152,7 +2152,7 @@ public class InvManager : Photon.MonoBehaviour
     {
         string item = aa.instance.adjustName(name);
         Quaternion rot = Quaternion.identity;
-        rot.y = Random.Range(-180f, 180f);
+        rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
         GameObject itemGO = addInventoryItem(item, null, "inventory", 0, pos, rot);
         itemGO.transform.SetParent(transform);
     }
@@ -2167,7 +2167,7 @@ public class InvManager : Photon.MonoBehaviour
                 item = aa.instance.adjustName(item);
                 var location = SpawnMan.instance.spawnInventoryPosition();
                 Quaternion rot = Quaternion.identity;
-                rot.y = Random.Range(-180f, 180f);
+                rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
                 GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
                 itemGO.transform.SetParent(transform);
             }
@@ -2178,7 +2178,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2188,7 +2188,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2198,7 +2198,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2208,7 +2208,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2218,7 +2218,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2228,7 +2228,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2238,7 +2238,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2248,7 +2248,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2269,7 +2269,7 @@ public class InvManager : Photon.MonoBehaviour
                     else if (chanceB > 93) aitem = "hand-guncarbinemg";
                     else if (chanceB > 91) aitem = "hand-gunm24electrovibe";
                     else if (chanceB > 88) aitem = "hand-gunm24sweetleaf";
-                    else if (chanceB > 90) aitem = "hand-gunm24nskull";
+                    else if (chanceB > 85) aitem = "hand-gunm24nskull";
                     else if (chanceB > 80) aitem = "hand-gunm24";
                     else if (chanceB > 70) aitem = "hand-guncarbine";
                     else aitem = "hand-wrench";
