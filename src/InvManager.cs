@@ -1182,7 +1182,7 @@ public class InvManager : Photon.MonoBehaviour
         if (currentItemType == "tops") bbody[2].itemName = "tops-tshirt";
         if (currentItemType == "legs") bbody[3].itemName = "legs-jeans";
         if (currentItemType == "feet") bbody[4].itemName = "feet-runners";
-        if (currentItemType == "hand")
+        if (currentItemType == "hand" || currentItemType == "reso")
         {
             addInventoryItem(previtem, null, "inventoryhidden", -1, Vector3.zero, Quaternion.identity);
             if (meleeWeapons.Contains(currentItemGroup))
