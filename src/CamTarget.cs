@@ -7,7 +7,7 @@ public class CamTarget : MonoBehaviour
     {
         if (theCollider.tag == "Player")
         {
-            if (!theCollider.name.Contains("playerID" + PhotonNetwork.player.ID))
+            if (theCollider.name != "playerID" + PhotonNetwork.player.ID)
             {
                 GameManager.instance.setCameraDieTarget(theCollider.transform);
             }
