@@ -300,14 +300,14 @@ public class LocalPlayerMove : MonoBehaviour {
 				}
             }
 
-			// Health below 1000 regains ten times hleft, with hleft capped at 0.1 per second: at
+			// Health below 1000 regains ten times hleft, up to 1000, with hleft capped at 0.1 per second: at
 			// 0.02 s per frame health gains 0.02 and food loses 0.001.
 			if (PlayerManager.instance.food > 0)
 			{
 				if (PlayerManager.instance.health < 1000) {
 					float hleft = 1000 - PlayerManager.instance.health;
 					hleft = Mathf.Clamp(hleft, 0.0f, 0.1f * Time.deltaTime);
-					PlayerManager.instance.health += 10f*hleft;
+					PlayerManager.instance.health = Mathf.Min(PlayerManager.instance.health + 10f*hleft, 1000);
 					PlayerManager.instance.food -= hleft * 0.5f;
 				}
 			}
@@ -326,9 +326,8 @@ public class LocalPlayerMove : MonoBehaviour {
 			PlayerManager.instance.showHudHealth();
 		}
         else {
-            // Once dead, the effects in this component's own list are hidden rather than
-            // GameManager's list.
-            foreach(GameObject go in underWaterEffects) go.SetActive(false);
+            // Once dead, GameManager's underwater effects are hidden.
+            foreach(GameObject go in GameManager.instance.underWaterEffects) go.SetActive(false);
         }
 
 
