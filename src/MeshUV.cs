@@ -37,6 +37,7 @@ public class MeshUV : MonoBehaviour
         // Get rid of mesh for memory purposes
         Mesh theMesh = GetComponent<MeshFilter>().mesh;
         theMesh.Clear();
+        Destroy(theMesh);
         
         // Create a new mesh to generate the desired texture vertices to
         Mesh newMesh = new Mesh();
