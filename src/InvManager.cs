@@ -219,7 +219,7 @@ public class InvManager : Photon.MonoBehaviour
     public GameObject addInventoryItem(string itemName, GameObject itemGO, string itemLayer, int pid, Vector3 pos, Quaternion rot)
     {
         string groupName = getGroup(itemName);
-        string typeName = getGroup(itemName); //gettype
+        string typeName = getType(itemName); //gettype
         var ic = (ItemClass) hitems[itemName];
         if (ic == null)
         {
@@ -441,7 +441,7 @@ public class InvManager : Photon.MonoBehaviour
                     } catch (System.Exception ) {
                         bpack[x][i].itemName = string.Empty;
                         bpack[x][i].itemType = string.Empty;
-                        bpack[x][i].itemType = string.Empty;
+                        bpack[x][i].itemGroup = string.Empty;
                         bpacks[x][i].enabled = false;
                         bpacks[x][i].sprite = null;
                     }
@@ -1182,7 +1182,7 @@ public class InvManager : Photon.MonoBehaviour
         if (currentItemType == "tops") bbody[2].itemName = "tops-tshirt";
         if (currentItemType == "legs") bbody[3].itemName = "legs-jeans";
         if (currentItemType == "feet") bbody[4].itemName = "feet-runners";
-        if (currentItemType == "hand")
+        if (currentItemType == "hand" || currentItemType == "reso")
         {
             addInventoryItem(previtem, null, "inventoryhidden", -1, Vector3.zero, Quaternion.identity);
             if (meleeWeapons.Contains(currentItemGroup))
@@ -1220,7 +1220,7 @@ public class InvManager : Photon.MonoBehaviour
             {
                 addInventoryItem(currentItem, null, "inventory", -1, noiemPos, newItemrot);
             }
-            if (currentItemType == "hand")
+            if (currentItemType == "hand" || currentItemType == "reso")
                 updatePlayerHandAnimation(string.Empty, string.Empty, string.Empty);
         }
         else
@@ -1237,7 +1237,7 @@ public class InvManager : Photon.MonoBehaviour
         {
             updateRemoteInventory(currentItem, "inventory", -1, noiemPos, newItemrot);
         }
-        if (currentItemType == "hand")
+        if (currentItemType == "hand" || currentItemType == "reso")
             currentHandItem = null;
         savePlayerItems();
     }
@@ -1269,6 +1269,11 @@ public class InvManager : Photon.MonoBehaviour
             case "hand":
                 bbody[5].itemName = string.Empty;
                 imgHand.enabled = false;
+                break;
+            case "reso":
+                bbody[5].itemName = string.Empty;
+                imgHand.enabled = false;
+                PlaceItem.Instance.resourceBeingPlaced = null;
                 break;
         }
 
@@ -1602,9 +1607,10 @@ public class InvManager : Photon.MonoBehaviour
 
         string itemname = string.Empty;
 
-        for (int x = 1; x < 17; x++)
+        for (int b = 0; b < 3; b++)
+        for (int x = 1; x <= bpack[b].Length; x++)
         {
-            itemname = getBackPackItemAt(BackpackIndex, x);
+            itemname = getBackPackItemAt(b, x);
             if (itemname != string.Empty)
             {
                 dropPosition = player.transform.position;
@@ -2137,7 +2143,7 @@ public class InvManager : Photon.MonoBehaviour
         //food-meatsm
         string item = aa.instance.adjustName("food-meatsm");
         Quaternion rot = Quaternion.identity;
-        rot.y = Random.Range(-180f, 180f);
+        rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
         GameObject itemGO = addInventoryItem(item, null, "inventory", 0, pos, rot);
         itemGO.transform.SetParent(transform);
     }
@@ -2146,7 +2152,7 @@ public class InvManager : Photon.MonoBehaviour
     {
         string item = aa.instance.adjustName(name);
         Quaternion rot = Quaternion.identity;
-        rot.y = Random.Range(-180f, 180f);
+        rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
         GameObject itemGO = addInventoryItem(item, null, "inventory", 0, pos, rot);
         itemGO.transform.SetParent(transform);
     }
@@ -2161,7 +2167,7 @@ public class InvManager : Photon.MonoBehaviour
                 item = aa.instance.adjustName(item);
                 var location = SpawnMan.instance.spawnInventoryPosition();
                 Quaternion rot = Quaternion.identity;
-                rot.y = Random.Range(-180f, 180f);
+                rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
                 GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
                 itemGO.transform.SetParent(transform);
             }
@@ -2172,7 +2178,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2182,7 +2188,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2192,7 +2198,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2202,7 +2208,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2212,7 +2218,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2222,7 +2228,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2232,7 +2238,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2242,7 +2248,7 @@ public class InvManager : Photon.MonoBehaviour
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
             Quaternion rot = Quaternion.identity;
-            rot.y = Random.Range(-180f, 180f);
+            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2263,7 +2269,7 @@ public class InvManager : Photon.MonoBehaviour
                     else if (chanceB > 93) aitem = "hand-guncarbinemg";
                     else if (chanceB > 91) aitem = "hand-gunm24electrovibe";
                     else if (chanceB > 88) aitem = "hand-gunm24sweetleaf";
-                    else if (chanceB > 90) aitem = "hand-gunm24nskull";
+                    else if (chanceB > 85) aitem = "hand-gunm24nskull";
                     else if (chanceB > 80) aitem = "hand-gunm24";
                     else if (chanceB > 70) aitem = "hand-guncarbine";
                     else aitem = "hand-wrench";

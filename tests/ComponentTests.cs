@@ -139,6 +139,14 @@ public class ComponentTests : World
         var held = cam.transform.position;
         Engine.Run(0.5f);
         Near(held, cam.transform.position);
+        Input.SetKey("x", false);   // strafing left again, the player leaves, then lets go of z: no more strafing
+        Engine.Step();
+        player.transform.position = new Vector3(500, 0, 0);
+        Engine.Step();
+        Input.SetKey("z", false);
+        held = cam.transform.position;
+        Engine.Run(0.5f);
+        Near(held, cam.transform.position);
     }
 
     [Fact]
@@ -367,6 +375,7 @@ public class ComponentTests : World
         car.transform.position += Vector3.up * 100;
         Engine.Run(0.05f);
         Assert.Contains("collisionterrain Exit=ground", Log);
+        Assert.InRange(body.velocity.y, -5f, 0f);   // gravity and the push down: 2.8 after two steps, not 60 more a step
         float yaw = car.transform.eulerAngles.y;
         Engine.Run(0.1f);
         Assert.Equal(yaw, car.transform.eulerAngles.y);
@@ -455,7 +464,7 @@ public class ComponentTests : World
     }
 
     [Fact]
-    public void NetworkObjectTurnsOnTheMasterTakesSyncedPosesAndLeavesDeathAtOnce()
+    public void NetworkObjectTurnsOnTheMasterTakesSyncedPosesAndSinksFiveSecondsWhenDead()
     {
         OfflineRoom("MultiPlayer");
         var gm = DormantLevel();
@@ -475,8 +484,10 @@ public class ComponentTests : World
         net.photonView.RPC("rpc_syncState", PhotonTargets.All, new Vector3(3, 0, 4), Quaternion.Euler(0, 45, 0), 3);
         Assert.Equal((new Vector3(3, 0, 4), Color.blue), (crate.transform.position, model.material.color));
         net.setState("dead");
-        Engine.Step();
-        Assert.Equal("reactivating", net.state);                     // deadTime is never set: 0 s
+        Engine.Run(4.9f);
+        Assert.Equal(("dead", 45f + 2 * 4.9f), (net.state, Mathf.Round(crate.transform.eulerAngles.y * 10) / 10));   // turning slowly
+        Engine.Run(0.2f);
+        Assert.Equal("reactivating", net.state);
     }
 
     [Fact]

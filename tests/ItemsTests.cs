@@ -187,6 +187,8 @@ public class ItemsTests : World
 
         Do("click BackpackTab2");
         Assert.True(Inv.secondBackpack.activeSelf && !Inv.mainBackpack.activeSelf);
+        Inv.dropAll();   // as a death does: every backpack's items, whichever is shown
+        Assert.Equal("inventory", Layer(GameObject.Find("xtra-bag:b003")));
     }
 
     [Fact]
@@ -206,6 +208,16 @@ public class ItemsTests : World
         Assert.Equal("button useItemBtn (off),button putAwayItemBtn (off),button dropItemBtn", Actions());
         Do("click dropItemBtn");
         Assert.Equal(("", "inventory"), (aa.instance.ppinvFace, Layer(GameObject.Find("face-gasmask:g001"))));
+    }
+
+    [Fact]
+    public void AResourceDroppedFromTheHandIsNoLongerHeldNorPlaceable()
+    {
+        PlayerPrefs.SetString("ppinvHand", "reso-stone:r001");
+        OpenInventory();
+        Do("click btnHand");
+        Do("click dropItemBtn");
+        Assert.Equal(("", "inventory", false), (aa.instance.ppinvHand, Layer(GameObject.Find("reso-stone:r001")), PlaceItem.Instance.gameObject.activeSelf));
     }
 
     [Fact]
