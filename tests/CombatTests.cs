@@ -23,13 +23,7 @@ public class CombatTests : World
     static GameObject Joined(params (string, object)[] prefs)
     {
         Prefs(prefs);
-        Scenes.Room("Dawn", 1, "16", "0", "", "0", "US");
-        Boot();
-        Do("wait 0.1");
-        Do("click btnMenuMulti");
-        Do("click btnMenuActiveGames");
-        Do("click btnActiveGame(Clone)");
-        Do("wait 0.5");
+        JoinFromTheList();
         Engine.Call(MasterManager.instance, "rpc_sayHelloFromMaster", 2);
         Engine.Call(InvManager.instance, "rpc_sendFullInventory", 2, "");
         Do("wait 3.2");   // past the intro

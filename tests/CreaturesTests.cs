@@ -207,13 +207,7 @@ public class CreaturesTests : World
     [Fact]
     public void OnAJoinedClientAFleeingAnimalAtItsTargetLeavesTheNextToTheMaster()
     {
-        Scenes.Room("Dawn", 1, "16", "0", "", "0", "US");
-        Boot();
-        Do("wait 0.1");
-        Do("click btnMenuMulti");
-        Do("click btnMenuActiveGames");
-        Do("click btnActiveGame(Clone)");
-        Do("wait 0.5");
+        JoinFromTheList();
         var zone = Area.GetComponent<PhotonView>().viewID;
         var rabbit = Engine.Instantiate((GameObject)Resources.Load("Rabbit"), Area.transform.position, Quaternion.identity, c =>
             { var v = c.GetComponent<PhotonView>(); v.viewID = 990; v.instantiationData = new object[] { zone }; }).GetComponent<Wildlife>();   // the master's

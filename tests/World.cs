@@ -49,6 +49,14 @@ public abstract class World : IDisposable
         ClearWorldItems();
     }
 
+    /// <summary>A multiplayer game joined from the menu's active games list: room "Dawn", its host player 1.</summary>
+    protected static void JoinFromTheList()
+    {
+        Scenes.Room("Dawn", 1, "16", "0", "", "0", "US");
+        Boot();
+        foreach (var c in new[] { "wait 0.1", "click btnMenuMulti", "click btnMenuActiveGames", "click btnActiveGame(Clone)", "wait 0.5" }) Do(c);
+    }
+
     protected static void ClearWorldItems()
     {
         foreach (var item in InvManager.instance.GetComponentsInChildren<ItemProps>()) UnityEngine.Object.Destroy(item.gameObject);
