@@ -137,28 +137,28 @@ public class InvManager : Photon.MonoBehaviour
         pitems = new Hashtable(inventoryPrefabs.Length);
         foreach (GameObject itemGo in inventoryPrefabs)
         {
-            var ic3 = new ItemClass();
-            ic3.itemGO = itemGo;
-            ic3.itemName = itemGo.name;
-            ic3.itemGroup = getGroup(itemGo.name);
-            ic3.itemType = getType(itemGo.name);
-            ic3.itemPrice = getItemCost(itemGo.name);
-            pitems[itemGo.name] = ic3;
+            var ic = new ItemClass();
+            ic.itemGO = itemGo;
+            ic.itemName = itemGo.name;
+            ic.itemGroup = getGroup(itemGo.name);
+            ic.itemType = getType(itemGo.name);
+            ic.itemPrice = getItemCost(itemGo.name);
+            pitems[itemGo.name] = ic;
         }
         playerClothing = new List<GameObject>();
         playerHudClothing = new List<GameObject>();
 
         var playerBodyTransforms = hudPlayer.transform.GetComponentsInChildren<Transform>();
-        foreach (var t3 in playerBodyTransforms)
+        foreach (var t in playerBodyTransforms)
         {
-            if (t3.gameObject.name.StartsWith("face")) t3.gameObject.tag = "clothes";
-            if (t3.gameObject.name.StartsWith("feet")) t3.gameObject.tag = "clothes";
-            if (t3.gameObject.name.StartsWith("head")) t3.gameObject.tag = "clothes";
-            if (t3.gameObject.name.StartsWith("legs")) t3.gameObject.tag = "clothes";
-            if (t3.gameObject.name.StartsWith("tops")) t3.gameObject.tag = "clothes";
+            if (t.gameObject.name.StartsWith("face")) t.gameObject.tag = "clothes";
+            if (t.gameObject.name.StartsWith("feet")) t.gameObject.tag = "clothes";
+            if (t.gameObject.name.StartsWith("head")) t.gameObject.tag = "clothes";
+            if (t.gameObject.name.StartsWith("legs")) t.gameObject.tag = "clothes";
+            if (t.gameObject.name.StartsWith("tops")) t.gameObject.tag = "clothes";
 
-            if (t3.gameObject.tag == "clothes")
-                playerHudClothing.Add(t3.gameObject);
+            if (t.gameObject.tag == "clothes")
+                playerHudClothing.Add(t.gameObject);
         }
 
         //find all items in the scene 
@@ -169,29 +169,29 @@ public class InvManager : Photon.MonoBehaviour
         hbackpack = new Hashtable(16);
         hbody = new Hashtable(6);
 
-        for (int n3 = 0; n3 < bpack.Length; n3++)
+        for (int x = 0; x < bpack.Length; x++)
         {
-            for (int h3 = 0; h3 < bpack[n3].Length; h3++)
+            for (int i = 0; i < bpack[x].Length; i++)
             {
-                bpack[n3][h3] = new bp();
-                bpack[n3][h3].itemName = string.Empty;
+                bpack[x][i] = new bp();
+                bpack[x][i].itemName = string.Empty;
             }
         }
 
-        for (int m3 = 0; m3 < 6; m3++)
+        for (int i = 0; i < 6; i++)
         {
-            bbody[m3] = new bp();
-            bbody[m3].itemName = string.Empty;
+            bbody[i] = new bp();
+            bbody[i].itemName = string.Empty;
         }
 
         resetUIsprites();
         var cnt = 0;
 
-        foreach (var idx in aitems)
+        foreach (var sceneItem in aitems)
         {
             cnt++;
-            idx.name = idx.name + ":" + cnt;
-            addInventoryItem(idx.name, idx, "inventory", -1, idx.transform.position, idx.transform.rotation);
+            sceneItem.name = sceneItem.name + ":" + cnt;
+            addInventoryItem(sceneItem.name, sceneItem, "inventory", -1, sceneItem.transform.position, sceneItem.transform.rotation);
         }
     }
 
@@ -223,18 +223,18 @@ public class InvManager : Photon.MonoBehaviour
         var ic = (ItemClass) hitems[itemName];
         if (ic == null)
         {
-            var ic3 = new ItemClass();
+            var newIc = new ItemClass();
             if (itemGO == null) itemGO = createPrefab(itemName, pos, rot);
             if (itemGO == null) return null;
             setItemProps(itemGO, itemLayer, pid, pos, rot);
-            ic3.itemGO = itemGO;
-            ic3.itemName = itemName;
-            ic3.itemGroup = groupName;
-            ic3.itemType = typeName;
-            ic3.itemLayer = itemLayer;
-            ic3.ownerID = pid;
-            ic3.remove = false;
-            hitems[itemName] = ic3;
+            newIc.itemGO = itemGO;
+            newIc.itemName = itemName;
+            newIc.itemGroup = groupName;
+            newIc.itemType = typeName;
+            newIc.itemLayer = itemLayer;
+            newIc.ownerID = pid;
+            newIc.remove = false;
+            hitems[itemName] = newIc;
         }
         else
         {
@@ -456,8 +456,7 @@ public class InvManager : Photon.MonoBehaviour
     {
         var ic = (ItemClass)hitems[itemName];
         if (ic != null) {
-            GameObject goitem = ic.itemGO;
-            return goitem;
+            return ic.itemGO;
         }
         return null;
     }
@@ -479,7 +478,7 @@ public class InvManager : Photon.MonoBehaviour
     public void listItems()
     {
         foreach (DictionaryEntry aitem in hitems) {
-            var iGO = (ItemClass)hitems[aitem.Key];
+            var ic = (ItemClass)hitems[aitem.Key];
         }
     }
 
@@ -535,22 +534,22 @@ public class InvManager : Photon.MonoBehaviour
         string allitems = string.Empty;
         foreach (DictionaryEntry aitem in hitems)
         {
-            var iGO = (ItemClass)hitems[aitem.Key];
+            var ic = (ItemClass)hitems[aitem.Key];
             string itemName = (string)aitem.Key;
 
             string cchar = "1";
-            if (iGO.itemLayer == "inventoryhidden")
+            if (ic.itemLayer == "inventoryhidden")
                 cchar = "2";
-            if (iGO.itemLayer == "inventoryhand")
+            if (ic.itemLayer == "inventoryhand")
                 cchar = "3";
 
-            if (iGO.itemGO == null || iGO.remove) 
+            if (ic.itemGO == null || ic.remove) 
             {
                 cchar = "4";
-                allitems += new StringBuilder().AppendFormat("{0};{1};{2};{3};0~", iGO.itemName, cchar, Vector3.zero.ToString("F2"), Quaternion.identity.ToString("F2"));
+                allitems += new StringBuilder().AppendFormat("{0};{1};{2};{3};0~", ic.itemName, cchar, Vector3.zero.ToString("F2"), Quaternion.identity.ToString("F2"));
                 continue;
             }
-            allitems += new StringBuilder().AppendFormat("{0};{1};{2};{3};{4}~", iGO.itemName, cchar, iGO.itemGO.transform.position.ToString("F2"), iGO.itemGO.transform.rotation.ToString("F2"), iGO.ownerID);
+            allitems += new StringBuilder().AppendFormat("{0};{1};{2};{3};{4}~", ic.itemName, cchar, ic.itemGO.transform.position.ToString("F2"), ic.itemGO.transform.rotation.ToString("F2"), ic.ownerID);
         }
         photonView.RPC("rpc_sendFullInventory", PhotonTargets.Others, pid, allitems);
     }
@@ -579,12 +578,10 @@ public class InvManager : Photon.MonoBehaviour
         bool givenToMe = false;
 
         int x = 0;
-        string[] inventoryItems = null;
-        inventoryItems = allitems.Split('~');
+        string[] inventoryItems = allitems.Split('~');
         for (int i = 0; i <= inventoryItems.Length - 1; i++)
         {
-            string[] inventoryItem = null;
-            inventoryItem = inventoryItems[i].Split(';');
+            string[] inventoryItem = inventoryItems[i].Split(';');
             itemName = string.Empty;
             itemGroup = string.Empty;
             itemType = string.Empty;
@@ -636,8 +633,7 @@ public class InvManager : Photon.MonoBehaviour
         float x = float.Parse(temp[0]);
         float y = float.Parse(temp[1]);
         float z = float.Parse(temp[2]);
-        Vector3 rValue = new Vector3(x, y, z);
-        return rValue;
+        return new Vector3(x, y, z);
     }
     private Quaternion getQuaternion(string rString)
     {
@@ -646,8 +642,7 @@ public class InvManager : Photon.MonoBehaviour
         float y = float.Parse(temp[1]);
         float z = float.Parse(temp[2]);
         float w = float.Parse(temp[3]);
-        Quaternion rValue = new Quaternion(x, y, z, w);
-        return rValue;
+        return new Quaternion(x, y, z, w);
     }
     private void putInHand(string itemName)
     {
@@ -1203,9 +1198,9 @@ public class InvManager : Photon.MonoBehaviour
 
     private void dropItem()
     {
-        var noiemPos = player.transform.position;
-        noiemPos += player.transform.forward * 0.5f;
-        noiemPos += player.transform.right * 0.5f;
+        var newItemPos = player.transform.position;
+        newItemPos += player.transform.forward * 0.5f;
+        newItemPos += player.transform.right * 0.5f;
         var newItemrot = Random.rotation;
 
         if (currentButtonType == "body")
@@ -1218,7 +1213,7 @@ public class InvManager : Photon.MonoBehaviour
             clearBodySlot(currentItemType);
             if (aa.instance.ppturd == 0) 
             {
-                addInventoryItem(currentItem, null, "inventory", -1, noiemPos, newItemrot);
+                addInventoryItem(currentItem, null, "inventory", -1, newItemPos, newItemrot);
             }
             if (currentItemType == "hand" || currentItemType == "reso")
                 updatePlayerHandAnimation(string.Empty, string.Empty, string.Empty);
@@ -1228,14 +1223,14 @@ public class InvManager : Photon.MonoBehaviour
             removeBackPackItemByName(currentItem);
             if (aa.instance.ppturd == 0) 
             {
-                addInventoryItem(currentItem, null, "inventory", -1, noiemPos, newItemrot);
+                addInventoryItem(currentItem, null, "inventory", -1, newItemPos, newItemrot);
             }
         }
         showBodyItems();
         sendBodyItems();
         if (aa.instance.ppturd == 0) 
         {
-            updateRemoteInventory(currentItem, "inventory", -1, noiemPos, newItemrot);
+            updateRemoteInventory(currentItem, "inventory", -1, newItemPos, newItemrot);
         }
         if (currentItemType == "hand" || currentItemType == "reso")
             currentHandItem = null;
@@ -1378,12 +1373,12 @@ public class InvManager : Photon.MonoBehaviour
             }
         }
 
-        foreach (var h3 in playerHudClothing)
+        foreach (var hudItem in playerHudClothing)
         {
-            if (activeBodyItems.Contains(h3.name))
-                h3.GetComponentInChildren<Renderer>().enabled = true;
+            if (activeBodyItems.Contains(hudItem.name))
+                hudItem.GetComponentInChildren<Renderer>().enabled = true;
             else
-                h3.GetComponentInChildren<Renderer>().enabled = false;
+                hudItem.GetComponentInChildren<Renderer>().enabled = false;
         }
     }
 
@@ -1550,18 +1545,18 @@ public class InvManager : Photon.MonoBehaviour
     {
         foreach (DictionaryEntry aitem in new Hashtable(hitems))
         {
-            var iGO = (ItemClass)hitems[aitem.Key];
-            if (iGO.ownerID == oldPlayerID && iGO.itemLayer != "inventory")
+            var ic = (ItemClass)hitems[aitem.Key];
+            if (ic.ownerID == oldPlayerID && ic.itemLayer != "inventory")
             {
-                var ic3 = new ItemClass();
-                ic3.itemGO = iGO.itemGO;
-                ic3.itemName = iGO.itemName;
-                ic3.itemGroup = iGO.itemGroup;
-                ic3.itemType = iGO.itemType;
-                ic3.itemLayer = iGO.itemLayer;
-                ic3.ownerID = iGO.ownerID;
-                ic3.remove = true;
-                hitems[iGO.itemName] = ic3;
+                var removedIc = new ItemClass();
+                removedIc.itemGO = ic.itemGO;
+                removedIc.itemName = ic.itemName;
+                removedIc.itemGroup = ic.itemGroup;
+                removedIc.itemType = ic.itemType;
+                removedIc.itemLayer = ic.itemLayer;
+                removedIc.ownerID = ic.ownerID;
+                removedIc.remove = true;
+                hitems[ic.itemName] = removedIc;
             }
         }
     }
@@ -2142,8 +2137,7 @@ public class InvManager : Photon.MonoBehaviour
     {
         //food-meatsm
         string item = aa.instance.adjustName("food-meatsm");
-        Quaternion rot = Quaternion.identity;
-        rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+        Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
         GameObject itemGO = addInventoryItem(item, null, "inventory", 0, pos, rot);
         itemGO.transform.SetParent(transform);
     }
@@ -2151,8 +2145,7 @@ public class InvManager : Photon.MonoBehaviour
     public void SpawnItem(string name, Vector3 pos)
     {
         string item = aa.instance.adjustName(name);
-        Quaternion rot = Quaternion.identity;
-        rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+        Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
         GameObject itemGO = addInventoryItem(item, null, "inventory", 0, pos, rot);
         itemGO.transform.SetParent(transform);
     }
@@ -2166,8 +2159,7 @@ public class InvManager : Photon.MonoBehaviour
             {
                 item = aa.instance.adjustName(item);
                 var location = SpawnMan.instance.spawnInventoryPosition();
-                Quaternion rot = Quaternion.identity;
-                rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+                Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
                 GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
                 itemGO.transform.SetParent(transform);
             }
@@ -2177,8 +2169,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("tops");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2187,8 +2178,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("legs");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2197,8 +2187,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("feet");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2207,8 +2196,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("head");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2217,8 +2205,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("face");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2227,8 +2214,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("food");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2237,8 +2223,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("xtra");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
@@ -2247,8 +2232,7 @@ public class InvManager : Photon.MonoBehaviour
             item = getItemChance("meds");
             item = aa.instance.adjustName(item);
             var location = SpawnMan.instance.spawnInventoryPosition();
-            Quaternion rot = Quaternion.identity;
-            rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
+            Quaternion rot = Quaternion.Euler(0, Random.Range(-180f, 180f), 0);
             GameObject itemGO = addInventoryItem(item, null, "inventory", 0, location, rot);
             itemGO.transform.SetParent(transform);
         }
