@@ -27,14 +27,14 @@ public class PlacedItem : MonoBehaviour
     void Start()
     {
         // Fetch our instantiate data
-        Hashtable roomCustomProps = PView.instantiationData[0] as Hashtable;
+        Hashtable instantiateData = PView.instantiationData[0] as Hashtable;
 
         // Set our prop link
-        PropLink = roomCustomProps["prop"].ToString();
+        PropLink = instantiateData["prop"].ToString();
         // The unboxing casts require "lifetime" to arrive as an int and "startTime" as a double,
         // the type of PhotonNetwork.time.
-        Lifetime = (int)roomCustomProps["lifetime"];
-        startTime = (float)(double)roomCustomProps["startTime"];
+        Lifetime = (int)instantiateData["lifetime"];
+        startTime = (float)(double)instantiateData["startTime"];
         LifetimeSlider.maxValue = Lifetime;
         LifetimeSlider.minValue = 0.0f;
 
