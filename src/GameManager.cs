@@ -1536,7 +1536,7 @@ public class GameManager : MonoBehaviour {
 
 			foreach (Zombie zombie in Zombie.AllZombiesById.Values) {
 				if ((zombie.transform.position - LocalPlayerMove.Instance.transform.position).sqrMagnitude < 5625f) {
-					zombie.PView.RPC("ChangeZombieState", PhotonTargets.All, new object[] { 2, LocalPlayerMove.Instance.PView.viewID, 0f });
+					zombie.PView.RPC("ChangeZombieState", PhotonTargets.All, new object[] { (int)Zombie.ZombieState.HuntingPlayer, LocalPlayerMove.Instance.PView.viewID, 0f });
 				}
 			}
 
@@ -1732,8 +1732,7 @@ public class GameManager : MonoBehaviour {
 		} else {
 			player.transform.position = VehicleMan.instance.getOutPositionPassenger(currentCarNumber);
 		}
-		Quaternion exitRotation = Quaternion.identity;
-		exitRotation = Quaternion.Euler(0f, VehicleMan.instance.cars[currentCarNumber].transform.eulerAngles.y, 0f);
+		Quaternion exitRotation = Quaternion.Euler(0f, VehicleMan.instance.cars[currentCarNumber].transform.eulerAngles.y, 0f);
 		player.transform.rotation = exitRotation;
 		switchCamera("thirdperson");
 		if (currentDriveState == "driving") {
@@ -1783,8 +1782,7 @@ public class GameManager : MonoBehaviour {
 			} else {
 				remoteplayer.transform.position = VehicleMan.instance.getOutPositionPassenger(carNumber);
 			}
-			Quaternion exitRotation = Quaternion.identity;
-			exitRotation = Quaternion.Euler(0f, VehicleMan.instance.cars[carNumber].transform.eulerAngles.y, 0f);
+			Quaternion exitRotation = Quaternion.Euler(0f, VehicleMan.instance.cars[carNumber].transform.eulerAngles.y, 0f);
 			remoteplayer.transform.rotation = exitRotation;
 			remoteplayer.GetComponent<NetworkPlayerMove>().remoteCollider.SetActive(true);
 		}
