@@ -28,7 +28,7 @@ public class DamageMan : Photon.MonoBehaviour
 			
 			if (s_Instance == null)
 			{
-				GameObject go = new GameObject("DamageMan") as GameObject;
+				GameObject go = new GameObject("DamageMan");
 				s_Instance = go.AddComponent(typeof(DamageMan)) as DamageMan;
 				Debug.Log("Could not locate an DamageMan object.  AManager was Generated Automaticly.");
 			}
@@ -39,7 +39,7 @@ public class DamageMan : Photon.MonoBehaviour
 	
 	public void hit(string weaponType, string weaponModel, int weaponPower, Vector3 pos, int ownerID, string ownerType,GameObject victimGO,Vector3 contactPoint,Vector3 hitnormal,float mag)
 	{
-		int killerplayerid = 0;
+		int victimplayerid = 0;
 
 		int victimLayer = victimGO.layer;
 		string victimLayerName = LayerMask.LayerToName(victimGO.layer);
@@ -63,18 +63,18 @@ public class DamageMan : Photon.MonoBehaviour
 				if (victimGO.name == "remoteCollider") { // hack
 					victimGO = victimGO.transform.parent.gameObject;
 				}
-				killerplayerid = victimGO.GetComponent<PhotonView>().ownerId;
+				victimplayerid = victimGO.GetComponent<PhotonView>().ownerId;
 				if (ownerID == PhotonNetwork.player.ID) {
 					showBloodSpurt (contactPoint);
 					photonView.RPC ("rpc_showBloodSpurt", PhotonTargets.Others, contactPoint);
 					if (aa.instance.ppturd == 1) {
 						weaponPower = 50;
 												
-					} else if (pkid != killerplayerid) {
+					} else if (pkid != victimplayerid) {
 						// first gun hit of this player
 
-						pkid = killerplayerid;
-						plastkid = killerplayerid;
+						pkid = victimplayerid;
+						plastkid = victimplayerid;
 						phits = 1;
 						print ("start>>> hit player id " + pkid + " =" + phits);
 
@@ -82,48 +82,48 @@ public class DamageMan : Photon.MonoBehaviour
 						phits += 1;
 						print ("hit player id " + pkid + " =" + phits);
 						if (phits > 4) {
-							PlayerManager.instance.shieldFrom (killerplayerid);
-							photonView.RPC ("rpc_kiddam", PhotonTargets.Others, killerplayerid);
+							PlayerManager.instance.shieldFrom (victimplayerid);
+							photonView.RPC ("rpc_kiddam", PhotonTargets.Others, victimplayerid);
 						}
 					}
-						PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, killerplayerid, "player");
+						PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, victimplayerid, "player");
 
 					
 				}
 				break;
 
 			case "vehicledriver":
-				string cgo =victimGO.transform.root.gameObject.name;
+				string carname =victimGO.transform.root.gameObject.name;
 				int carnumber = VehicleMan.instance.getCarNumber(victimGO.transform.root.gameObject.name);
-				int driverid =  (int)VehicleMan.instance.getPlayerIDdriver(carnumber);
-				killerplayerid = driverid;
-				if (ownerID == PhotonNetwork.player.ID && killerplayerid != -1) {
+				int driverid =  VehicleMan.instance.getPlayerIDdriver(carnumber);
+				victimplayerid = driverid;
+				if (ownerID == PhotonNetwork.player.ID && victimplayerid != -1) {
 					showBloodSpurt (contactPoint);
 					photonView.RPC ("rpc_showBloodSpurt", PhotonTargets.Others, contactPoint);
-					PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, killerplayerid, "player");
+					PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, victimplayerid, "player");
 				}
 				break;
 
 			case "vehiclepassenger":
-				string cgo2 =victimGO.transform.root.gameObject.name;
+				string carname2 =victimGO.transform.root.gameObject.name;
 				int carnumber2 = VehicleMan.instance.getCarNumber(victimGO.transform.root.gameObject.name);
-				int driverid2 =  (int)VehicleMan.instance.getPlayerIDpassenger(carnumber2);
-				killerplayerid = driverid2;
-				if (ownerID == PhotonNetwork.player.ID && killerplayerid != -1) {
+				int passengerid =  VehicleMan.instance.getPlayerIDpassenger(carnumber2);
+				victimplayerid = passengerid;
+				if (ownerID == PhotonNetwork.player.ID && victimplayerid != -1) {
 							showBloodSpurt (contactPoint);
 							photonView.RPC ("rpc_showBloodSpurt", PhotonTargets.Others, contactPoint);
-							PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, killerplayerid, "player");
+							PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, victimplayerid, "player");
 						}
 				break;
 				
 				case "playercarcollider":
 				victimGO = victimGO.transform.parent.gameObject;
 				
-				killerplayerid = victimGO.GetComponent<PhotonView>().ownerId;
+				victimplayerid = victimGO.GetComponent<PhotonView>().ownerId;
 				if (ownerID == PhotonNetwork.player.ID) {
 					showBloodSpurt (contactPoint);
 					photonView.RPC ("rpc_showBloodSpurt", PhotonTargets.Others, contactPoint);
-					PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, killerplayerid, "player");
+					PlayerManager.instance.registerHit (weaponType, weaponModel, weaponPower, ownerID, ownerType, victimplayerid, "player");
 				}
 				break;
 				
@@ -156,10 +156,10 @@ public class DamageMan : Photon.MonoBehaviour
 		switch (victimLayerName)
 			{
 			case "player":
-				killerplayerid = victimGO.GetComponent<PhotonView>().ownerId;
+				victimplayerid = victimGO.GetComponent<PhotonView>().ownerId;
 				SoundManager.instance.playSound("zombieHit",contactPoint, Random.Range(0.8f,1.2f), 1, false, null);
 				showBloodSpurt(contactPoint);
-				PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,killerplayerid,"player");
+				PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,victimplayerid,"player");
 				photonView.RPC("rpc_showBloodSpurt",PhotonTargets.Others,contactPoint);
 				break;
 				
@@ -179,7 +179,7 @@ public class DamageMan : Photon.MonoBehaviour
 			break;
 				
 			case "player":
-				killerplayerid = victimGO.GetComponent<PhotonView>().ownerId;
+				victimplayerid = victimGO.GetComponent<PhotonView>().ownerId;
 					showBloodSpurt(contactPoint);
 				photonView.RPC("rpc_showBloodSpurt",PhotonTargets.Others,contactPoint);
 				
@@ -200,11 +200,11 @@ public class DamageMan : Photon.MonoBehaviour
 						weaponPower = 50;
 												
 					} else {
-						if (pkid != killerplayerid) {
+						if (pkid != victimplayerid) {
 						// first hit of this player
 						
-						pkid = killerplayerid;
-						plastkid = killerplayerid;
+						pkid = victimplayerid;
+						plastkid = victimplayerid;
 						phits = 1;
 						print ("start>>> hit player id " + pkid + " =" + phits);
 						
@@ -212,8 +212,8 @@ public class DamageMan : Photon.MonoBehaviour
 							phits  += 1;
 							print ("hit player id " + pkid + " =" + phits);
 								if (phits>20) {
-									PlayerManager.instance.shieldFrom(killerplayerid);
-									photonView.RPC ("rpc_kiddam", PhotonTargets.Others, killerplayerid); 
+									PlayerManager.instance.shieldFrom(victimplayerid);
+									photonView.RPC ("rpc_kiddam", PhotonTargets.Others, victimplayerid); 
 								}								
 							}
 						
@@ -221,15 +221,15 @@ public class DamageMan : Photon.MonoBehaviour
 					
 													
 
-					PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,killerplayerid,"player");
+					PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,victimplayerid,"player");
 				}
 				
 				
 				break;
 				
 			case "zombie":
-				Zombie zz = victimGO.GetComponent<Zombie>();
-				zz.TakeHitFromLocalPlayer(150,PhotonNetwork.player.ID,contactPoint);
+				Zombie zombie = victimGO.GetComponent<Zombie>();
+				zombie.TakeHitFromLocalPlayer(150,PhotonNetwork.player.ID,contactPoint);
 				break;
 
 			default :
@@ -251,7 +251,7 @@ public class DamageMan : Photon.MonoBehaviour
 			break;
 				
 			case "player":
-				killerplayerid = victimGO.GetComponent<PhotonView>().ownerId;
+				victimplayerid = victimGO.GetComponent<PhotonView>().ownerId;
 						showBloodSpurt(contactPoint);
 						photonView.RPC("rpc_showBloodSpurt",PhotonTargets.Others,contactPoint);
 						photonView.RPC("rpc_playSound",PhotonTargets.Others,"meleeHit",contactPoint);
@@ -260,11 +260,11 @@ public class DamageMan : Photon.MonoBehaviour
 						print ("turd...reduced melee power to " + weaponPower);
 						weaponPower = 50;
 						
-				} else if (pkid != killerplayerid) {
+				} else if (pkid != victimplayerid) {
 					// first hit of this player
 									
-					pkid = killerplayerid;
-					plastkid = killerplayerid;
+					pkid = victimplayerid;
+					plastkid = victimplayerid;
 					phits = 1;
 					print ("start>>> hit player id " + pkid + " =" + phits);
 	
@@ -273,22 +273,22 @@ public class DamageMan : Photon.MonoBehaviour
 								print ("hit player id " + pkid + " =" + phits);
 								if (phits>7) {
 					print ("======== shield hack");
-					PlayerManager.instance.shieldFrom(killerplayerid);
-					photonView.RPC ("rpc_kiddam", PhotonTargets.Others, killerplayerid); 
+					PlayerManager.instance.shieldFrom(victimplayerid);
+					photonView.RPC ("rpc_kiddam", PhotonTargets.Others, victimplayerid); 
 								}
 								
 				}
 				print ("Melee.. damageman, about to do playermanager call...");
 						
-					PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,killerplayerid,"player");
+					PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,victimplayerid,"player");
 
 				
 				
 				break;
 				
 			case "zombie":
-				Zombie zz = victimGO.GetComponent<Zombie>();
-				zz.TakeHitFromLocalPlayer(weaponPower,PhotonNetwork.player.ID,contactPoint);
+				Zombie zombie = victimGO.GetComponent<Zombie>();
+				zombie.TakeHitFromLocalPlayer(weaponPower,PhotonNetwork.player.ID,contactPoint);
 				break;
 
 			default :
@@ -302,18 +302,18 @@ public class DamageMan : Photon.MonoBehaviour
 			{
 				
 			case "player":
-				killerplayerid = victimGO.GetComponent<PhotonView>().ownerId;
+				victimplayerid = victimGO.GetComponent<PhotonView>().ownerId;
 
 					showBloodSpurt(contactPoint);
 					photonView.RPC("rpc_showBloodSpurt",PhotonTargets.Others,contactPoint);
 					photonView.RPC("rpc_playSound",PhotonTargets.Others,"punchLeft",contactPoint);
-					PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,killerplayerid,"player");
+					PlayerManager.instance.registerHit(weaponType,weaponModel,weaponPower,ownerID,ownerType,victimplayerid,"player");
 
 				break;
 				
 			case "zombie":
-				Zombie zz = victimGO.GetComponent<Zombie>();
-				zz.TakeHitFromLocalPlayer(5000,PhotonNetwork.player.ID,contactPoint);
+				Zombie zombie = victimGO.GetComponent<Zombie>();
+				zombie.TakeHitFromLocalPlayer(5000,PhotonNetwork.player.ID,contactPoint);
 				break;
 
 			default :
