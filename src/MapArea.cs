@@ -52,9 +52,9 @@ public class MapArea : MonoBehaviour
         return obj.GetComponent<PhotonView>() != null && obj.GetComponent<PhotonView>().isMine && obj.tag == "Player";
     }
 
-    private void OnTriggerEnter(Collider t)
+    private void OnTriggerEnter(Collider other)
     {
-        if (isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform)
+        if (isMe(other.gameObject) || GameManager.instance.currentVehicle == other.transform)
         {
             entryTime = Time.time;
             if (Time.time - lastShowLocationTime > 5f)
@@ -76,9 +76,9 @@ public class MapArea : MonoBehaviour
         }
     }
 
-    private void OnTriggerExit(Collider t)
+    private void OnTriggerExit(Collider other)
     {
-        if (isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform)
+        if (isMe(other.gameObject) || GameManager.instance.currentVehicle == other.transform)
         {
             // Get rid of text on trigger exit, unless another area's name has replaced it
             if (Minimap.Instance != null && Minimap.Instance.locationText.text == Name)

@@ -61,11 +61,10 @@ public class UI_PopupGathering : UI_Popup {
 			yield return new WaitForEndOfFrame ();
 			// The timer restarts for each unit after a frame's wait.
 			startTime = Time.time;
-			float remaining;
-			// remaining holds elapsed time: with a 2 second construction time and 0.5 seconds
-			// elapsed, progress is 0.25.
-			while ((remaining = Time.time - startTime) < item.BaseConstructionTime) {
-				collectionProgress.value = remaining / item.BaseConstructionTime;
+			float elapsed;
+			// With a 2 second construction time and 0.5 seconds elapsed, progress is 0.25.
+			while ((elapsed = Time.time - startTime) < item.BaseConstructionTime) {
+				collectionProgress.value = elapsed / item.BaseConstructionTime;
 				yield return new WaitForEndOfFrame ();
 				remainingResources.text = WorldResource.Remaining.ToString ();
 				collectionInfo.text = receivedThisInstance.ToString ();
@@ -97,9 +96,9 @@ public class UI_PopupGathering : UI_Popup {
 		UI.Instance.ClosePopup ();
 	}
 
-	private void Receive (CraftWorldResource receivedItem, int amount)
+	private void Receive (CraftWorldResource resource, int amount)
 	{
-		if (receivedItem == WorldResource) {
+		if (resource == WorldResource) {
 			receivedThisInstance += amount;
 			// Adds one backpack item per unit received, then saves once.
 			for (int i = 0; i < amount; i++) {
