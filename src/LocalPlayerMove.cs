@@ -275,8 +275,8 @@ public class LocalPlayerMove : MonoBehaviour {
         if(playerState != "dead") {
             // A ray cast straight up for 100 units from 1.3 units above the feet, against layers 3
             // and 4, marks the player as underwater when it hits anything.
-            Ray rr = new Ray(transform.position + Vector3.up * 1.3f, Vector3.up);
-            bool underwater = Physics.Raycast(rr, 100, (1 << 3) | (1 << 4));
+            Ray upRay = new Ray(transform.position + Vector3.up * 1.3f, Vector3.up);
+            bool underwater = Physics.Raycast(upRay, 100, (1 << 3) | (1 << 4));
             foreach(GameObject go in GameManager.instance.underWaterEffects) go.SetActive(underwater);
 
 			// The base drain is 0.03 energy per second, and underwater adds 1.5 more, so 10
@@ -482,18 +482,18 @@ public class LocalPlayerMove : MonoBehaviour {
 	/// Upper-body clip names go into animlayer2 and every other name replaces animlayer1; both
 	/// layers are then sent together, so one layer is never changed without restating the other.
 	/// </summary>
-	private void animate(string ta) {
-		if(ta == "holdRifle" || ta == "upperBodyIdle") {
-			animlayer2 = ta;
+	private void animate(string theanimation) {
+		if(theanimation == "holdRifle" || theanimation == "upperBodyIdle") {
+			animlayer2 = theanimation;
 		}
-		else if(ta == "punchLeft" || ta == "punchRight" || ta == "hit") {
-			animlayer2 = ta;
+		else if(theanimation == "punchLeft" || theanimation == "punchRight" || theanimation == "hit") {
+			animlayer2 = theanimation;
 		}
-		else if(ta == "recoil" || ta == "holdRifleLow") {
-			animlayer2 = ta;
+		else if(theanimation == "recoil" || theanimation == "holdRifleLow") {
+			animlayer2 = theanimation;
 		}
 		else {
-			animlayer1 = ta;
+			animlayer1 = theanimation;
 		}
 		pa.setAnimState(animlayer1,animlayer2);
 	}
@@ -566,7 +566,7 @@ public class LocalPlayerMove : MonoBehaviour {
 
 	private CharacterController cc;
 
-	private void OnCollisionEnter(Collision cc) {
+	private void OnCollisionEnter(Collision collision) {
 	}
 
 	private void stopanimate(string theanimation) {
@@ -603,8 +603,8 @@ public class LocalPlayerMove : MonoBehaviour {
 				}
 				else {
 					PlayerManager.instance.energy -= 0.4f * energyLossMultipler;
-					int rr = UnityEngine.Random.Range(1,100);
-					if(rr>40) {
+					int roll = UnityEngine.Random.Range(1,100);
+					if(roll>40) {
 						startPunchLeft();
 					}
 					else {
