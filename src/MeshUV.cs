@@ -76,9 +76,7 @@ public class MeshUV : MonoBehaviour
         yOffset = (ySize * ((numyRows) - atlasYRow));
 
         
-        Vector2[] tempUVs = new Vector2[newMesh.vertices.Length];
-        
-        tempUVs = newMesh.uv;
+        Vector2[] tempUVs = newMesh.uv;
         for (int i = 0; i < tempUVs.Length; i++)
         {
             tempUVs [i] = new Vector2 ((tempUVs [i].x / numxCols) + xOffset, (tempUVs [i].y / numyRows) + yOffset);

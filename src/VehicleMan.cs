@@ -42,7 +42,7 @@ public class VehicleMan : Photon.MonoBehaviour {
 
 			if (s_Instance == null)
 			{
-				GameObject go = new GameObject("VehicleMan") as GameObject;
+				GameObject go = new GameObject("VehicleMan");
 				s_Instance = go.AddComponent(typeof(VehicleMan)) as VehicleMan;
 				Debug.Log("Could not locate an VehicleMan object.  AManager was Generated Automaticly.");
 			}

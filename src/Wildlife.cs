@@ -277,9 +277,9 @@ public class Wildlife : MonoBehaviour {
 	}
 
 	[PunRPC]
-	private void ChangeAnimalState(int param) {
+	private void ChangeAnimalState(int newState) {
 		currentStateTimer = StateRetainTimer;
-		CurrentState = (MentalState)param;
+		CurrentState = (MentalState)newState;
 		Debug.Log($"{gameObject.name} to state -> {CurrentState.ToString()}");
 
 		// Calculate new path

@@ -163,8 +163,8 @@ public class Zombie : MonoBehaviour
 
                 if (PhotonNetwork.isMasterClient)
                 {
-                    var diff3 = target.position - this.transform.position;
-                    if (diff3.sqrMagnitude < 0.7f)
+                    var toWaypoint = target.position - this.transform.position;
+                    if (toWaypoint.sqrMagnitude < 0.7f)
                     {
                         PView.RPC("ChangeZombieState", PhotonTargets.All, (int)ZombieState.Idle, Random.Range(0, Waypoints.childCount), Random.Range(2f, 5f));
                     }
@@ -250,8 +250,8 @@ public class Zombie : MonoBehaviour
 
                     if (PhotonNetwork.isMasterClient && (Time.time - stateTimer > 4))
                     {
-                        var diff5 = this.transform.position - targetPlayer.transform.position;
-                        if (diff5.sqrMagnitude > 2500 + this.TargetGainMaxDistanceSqr * 2)
+                        var fromTarget = this.transform.position - targetPlayer.transform.position;
+                        if (fromTarget.sqrMagnitude > 2500 + this.TargetGainMaxDistanceSqr * 2)
                         {
                             Debug.Log("Target lost - moved out of range");
                             //Return to patrolling
