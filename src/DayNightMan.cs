@@ -39,7 +39,7 @@ public class DayNightMan : Photon.MonoBehaviour
 			
 			if (s_Instance == null)
 			{
-				GameObject go = new GameObject("DayNightMan") as GameObject;
+				GameObject go = new GameObject("DayNightMan");
 				s_Instance = go.AddComponent(typeof(DayNightMan)) as DayNightMan;
 				Debug.Log("Could not locate an DayNightMan object.  AManager was Generated Automaticly.");
 			}
@@ -50,7 +50,7 @@ public class DayNightMan : Photon.MonoBehaviour
 	
 	void Start()
 	{
-		soundSources = GetComponents<AudioSource>() as AudioSource[];
+		soundSources = GetComponents<AudioSource>();
 
 		m_uSkyManager.Timeline = startTime;
 		tod = startTime;

@@ -23,7 +23,7 @@ public class RDMan : Photon.MonoBehaviour {
 
 			if (s_Instance == null)
 			{
-				GameObject go = new GameObject("RDMan") as GameObject;
+				GameObject go = new GameObject("RDMan");
 				s_Instance = go.AddComponent(typeof(RDMan)) as RDMan;
 				Debug.Log("Could not locate an RDMan object.  AManager was Generated Automaticly.");
 			}

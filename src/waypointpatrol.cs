@@ -8,12 +8,12 @@ public class waypointpatrol : MonoBehaviour {
 	public float moveSpeed=30;
 	public float turnSpeed=3;
 	public float arriveDistance=3f;
-	float totalDist=0;
+	float baseStoppingDistance=0;
 	// Use this for initialization
 	void Start () {
 		nav = GetComponent<NavMeshAgent>();
 		anim = GetComponent<Animator>();
-		totalDist = nav.stoppingDistance;
+		baseStoppingDistance = nav.stoppingDistance;
 	}
 	
 	// Update is called once per frame
@@ -30,7 +30,7 @@ public class waypointpatrol : MonoBehaviour {
 	}
 
 	void nextWaypoint(){
-		nav.stoppingDistance=totalDist;
+		nav.stoppingDistance=baseStoppingDistance;
 		Transform next = findNearestWaypoint();
 		nav.destination= next.position;
 	}
