@@ -154,17 +154,17 @@ public class PlaceItem : MonoBehaviour
         }
 
         ItemProps itemProps = resourcePlaced.GetComponent<ItemProps>();
-        Hashtable roomCustomProps = new Hashtable();
+        Hashtable instantiateData = new Hashtable();
         // PlacedItem.Start reads these keys back. The network time is a shared clock, so every
         // client counts down from the same moment.
-        roomCustomProps.Add("startTime", PhotonNetwork.time);
-        roomCustomProps.Add("lifetime", itemProps.Lifetime);
+        instantiateData.Add("startTime", PhotonNetwork.time);
+        instantiateData.Add("lifetime", itemProps.Lifetime);
         // Keeps only the text before the first ':', so "Medkit:3" gives "Medkit". A name without
         // ':' is kept whole.
-        roomCustomProps.Add("prop", resourcePlaced.name.Split(':')[0]);
+        instantiateData.Add("prop", resourcePlaced.name.Split(':')[0]);
 
         // Spawn the thing
-        PhotonNetwork.Instantiate("PlacedItem", placedPosition, Quaternion.identity, 0, new object[] { roomCustomProps });
+        PhotonNetwork.Instantiate("PlacedItem", placedPosition, Quaternion.identity, 0, new object[] { instantiateData });
 
         InvManager.instance.ConsumeHeldItem();
     }
