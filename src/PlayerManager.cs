@@ -139,14 +139,14 @@ public class PlayerManager : Photon.MonoBehaviour
 			
 			   if(Singleton<pubs>.Instance.room_pv == "1") return;
 
-				PhotonPlayer player = PhotonPlayer.Find(ownerID);
+				PhotonPlayer ownerPlayer = PhotonPlayer.Find(ownerID);
 				string ppturd;
-				if(player != null)
+				if(ownerPlayer != null)
 				{
-					ppturd = (string)player.customProperties["td"];
+					ppturd = (string)ownerPlayer.customProperties["td"];
 				    if(ppturd == "1" ) return; 
 				    
-					killedby = (string)player.customProperties["nickname"];
+					killedby = (string)ownerPlayer.customProperties["nickname"];
 				} 
 				string soff = "~"+ownerID+"/";  // in case its already been hit my this player...
 				if(sfrom.Contains(soff))
@@ -209,12 +209,12 @@ public class PlayerManager : Photon.MonoBehaviour
 					bool turdisusa = true;
 					if(ownerType == "player")
 					{
-						PhotonPlayer player = PhotonPlayer.Find(ownerID);	
-						if(player != null)
+						PhotonPlayer ownerPlayer = PhotonPlayer.Find(ownerID);	
+						if(ownerPlayer != null)
 						{
-							 killedby = (string)player.customProperties["nickname"];
+							 killedby = (string)ownerPlayer.customProperties["nickname"];
 							 
-							 if((string)player.customProperties["td"] == "1") turdisusa = false;
+							 if((string)ownerPlayer.customProperties["td"] == "1") turdisusa = false;
 						}		
 						photonView.RPC("rpc_allocateKills", PhotonTargets.Others, ownerID, (string)PhotonNetwork.player.customProperties["nickname"]);
 					}

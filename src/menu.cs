@@ -200,10 +200,10 @@ public class menu : Photon.MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		if(!String.IsNullOrEmpty(www.text)) {
-			OnePF.JSON jSON = new OnePF.JSON();
-			jSON.serialized = www.text;
-			txtNews.text = jSON.ToString("msg");
-			if(jSON.ToString("version") != aa.instance.gameVersion)
+			OnePF.JSON json = new OnePF.JSON();
+			json.serialized = www.text;
+			txtNews.text = json.ToString("msg");
+			if(json.ToString("version") != aa.instance.gameVersion)
 			{
 				UI.Instance.ShowPopup(UI_Popup.PopupType.VersionUpdate);
 			}
@@ -660,14 +660,14 @@ public class menu : Photon.MonoBehaviour {
 		Debug.Log("NUMROOMS="+numrooms+" availabe="+numroomsavailable);
 		checknetwork ();
 		for (int i = 0; i < numrooms; i++) {
-			int availableSpots = int.Parse(arooms[i,1]);
+			int numPlayers = int.Parse(arooms[i,1]);
 			int roomTotPlayers = 16;
 			if (arooms [i, 3] == null) {
 				Debug.Log ("ERROR arrom 1,3 is null");
 			}
 			else{
 				roomTotPlayers = int.Parse (arooms [i, 3].Trim());
-				createGameButton (arooms [i, 0], availableSpots, i, roomTotPlayers, arooms[i,4].Trim(),arooms[i,6].Trim(),arooms[i,9]);
+				createGameButton (arooms [i, 0], numPlayers, i, roomTotPlayers, arooms[i,4].Trim(),arooms[i,6].Trim(),arooms[i,9]);
 			}
 		}
 	}
@@ -1227,8 +1227,7 @@ public class menu : Photon.MonoBehaviour {
 	private void showPlayerClothing(){
 		string onparts = string.Empty;
 		//disable all clothes first
-		List<GameObject> clothestags = null;
-		clothestags = new List<GameObject>();
+		List<GameObject> clothestags = new List<GameObject>();
 		Transform[] trans  =  menuplayer.transform.GetComponentsInChildren<Transform>();
 		foreach(Transform child in trans){
 			if (child.gameObject.name.StartsWith ("face")) {
@@ -1614,22 +1613,20 @@ public class menu : Photon.MonoBehaviour {
 	}
 
 	private void splitScores(string names, string ltype){
-		string[] names2 = null;		
-		char[] delimiter2 = {'~'};		
-		names2 = names.Split(delimiter2);
-		for (int i = 0; i <= names2.Length-1; i++) { 
-			string[] names3 = null;		
-			char[] delimiter3 = {';'};		
-			names3 = names2[i].Split(delimiter3);
-			if (names2[i].Trim() != string.Empty) {
+		char[] entryDelimiter = {'~'};		
+		string[] entries = names.Split(entryDelimiter);
+		for (int i = 0; i <= entries.Length-1; i++) { 
+			char[] fieldDelimiter = {';'};		
+			string[] fields = entries[i].Split(fieldDelimiter);
+			if (entries[i].Trim() != string.Empty) {
 				string pname = string.Empty; ;
 				int pscore = 0;
-				for (int j = 0; j <= names3.Length-1; j++) { 
+				for (int j = 0; j <= fields.Length-1; j++) { 
 					if (j == 0) {
-						pname = names3[j].Trim();
+						pname = fields[j].Trim();
 					}
 					if (j == 1) {
-						pscore = int.Parse(names3[j].Trim());	
+						pscore = int.Parse(fields[j].Trim());	
 					}
 				}
 				createTop50Button (pname, pscore, ltype);
@@ -1638,11 +1635,11 @@ public class menu : Photon.MonoBehaviour {
 	}
 
 	private bool validCreateGame(){
-		int roomcount;
-		int.TryParse (txtroom_mp.GetComponent<InputField>().text.Trim (), out roomcount);
-		if (roomcount < 2) {
+		int maxplayers;
+		int.TryParse (txtroom_mp.GetComponent<InputField>().text.Trim (), out maxplayers);
+		if (maxplayers < 2) {
 			txtroom_mp.GetComponent<InputField>().text = "2";
-		} else if (roomcount > 16) {
+		} else if (maxplayers > 16) {
 			txtroom_mp.GetComponent<InputField>().text = "16";
 		} 
 		return true;
@@ -1678,7 +1675,7 @@ public class menu : Photon.MonoBehaviour {
 		} else if (panelServer.GetComponent<RadioButtons> ().currentValue == "btnServerEUROPE") {
 			Singleton<pubs>.Instance.room_sv = "2";
 		}
-		if (((Toggle)txtroom_pv).GetComponent<Toggle>().isOn) {
+		if (txtroom_pv.GetComponent<Toggle>().isOn) {
 			Singleton<pubs>.Instance.room_pv = "1";
 		} else {
 			Singleton<pubs>.Instance.room_pv = "0";
